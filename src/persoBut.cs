@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class persoBut : MonoBehaviour
+{
+    public bool bCoteGauche;
+}
