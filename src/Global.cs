@@ -585,7 +585,7 @@ public class Global : MonoBehaviour
 		bGrillesEditables = bEditable;
 		if (!bEditable)
 		{
-			GameObject.Find("PanelE31").GetComponent<notifierAnimPanneaux>().ouvrirPanneau31(bParDefaut: false);
+			GameObject.Find("PanelE31").GetComponent<notifierAnimPanneaux>().ouvrirPanneau31(false);
 			return;
 		}
 		if (poteauSelec != null)
@@ -607,7 +607,7 @@ public class Global : MonoBehaviour
 		bPoteauxEditables = bEditable;
 		if (!bEditable)
 		{
-			GameObject.Find("PanelE41").GetComponent<notifierAnimPanneaux>().ouvrirPanneau41(bParDefaut: false);
+			GameObject.Find("PanelE41").GetComponent<notifierAnimPanneaux>().ouvrirPanneau41(false);
 			return;
 		}
 		if (grilleSelec != null)
@@ -765,7 +765,7 @@ public class Global : MonoBehaviour
 	{
 		if (poteauSelec != null)
 		{
-			poteauSelec.activerPoteau(actif: false);
+			poteauSelec.activerPoteau(false);
 			poteauSelec = null;
 		}
 	}
@@ -1032,7 +1032,7 @@ public class Global : MonoBehaviour
 		canvaPanneaux.interactable = true;
 		canvaPanneaux.blocksRaycasts = true;
 		btnSauvegarder.interactable = true;
-		scriptPHP.ouvertureProjet2025(bVariante: true, bOuvertureDirecte);
+		scriptPHP.ouvertureProjet2025(true, bOuvertureDirecte);
 	}
 
 	public void forcerMajLigne(bool bForcer, bool bRazAccessoire = true)
@@ -1128,7 +1128,7 @@ public class Global : MonoBehaviour
 			toggleCouleurTerrain.isOn = true;
 		}
 		toggleCouleurPoteaux.gameObject.SetActive(!bGalva);
-		scriptUICouleur.changeCouleurAction(9, bInit: true);
+		scriptUICouleur.changeCouleurAction(9, true);
 	}
 
 	public void switchEntretoises(bool bAfficher)

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using UnityEngine.Networking;
 using System.Text.RegularExpressions;
-using MeadowGames.QRCodes;
 using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
@@ -13,7 +12,7 @@ public class savePHP : MonoBehaviour
 {
 
     private string url = "https://legacy-app.example/";
-    private string url2025 = "https://api-app.example/api/";
+    public string url2025 = "https://api-app.example/api/";
     public GameObject masqueVideoAide;
     public Toggle inputPlatines;
     public GameObject bloqueInputPlatines;
@@ -1974,7 +1973,7 @@ public class savePHP : MonoBehaviour
     {
         if (email != "" && email.Contains("@"))
         {
-            string urlEnvoyee = url2025 + "/api/send-image-email";
+            string urlEnvoyee = url2025 + "send-image-email";
 
             string jsoNafaire = JsonUtility.ToJson(new SendEmailStructure
             {

@@ -22,8 +22,8 @@ public class takeScreenshot : MonoBehaviour
     public int resWidth = 1920;
     public int resHeight = 1200;
     private bool takeHiResShot = false;
-    private string screenShotURL = "https://tms.vendor.example/api/upload";
-    private string projectScreenShotURL = "https://tms.vendor.example/api/upload/project";
+    public string screenShotURL = "https://tms.vendor.example/api/upload";
+    public string projectScreenShotURL = "https://tms.vendor.example/api/upload/project";
     public screenshot scriptScreenshot;
     public CanvasGroup conteneurAlerte;
     public GameObject panneauWait;
