@@ -78,6 +78,10 @@ public static class Commands
             case "show":
                 Show(Objet(mots, 1), 0, output);
                 break;
+            case "debugposts":
+                foreach (poteau pp in UnityEngine.Object.FindObjectsByType<poteau>(FindObjectsInactive.Include, FindObjectsSortMode.None))
+                    if (pp.paliFrontonObjet == null) output.WriteLine("DBG " + pp.transform.parent?.name + " " + pp.name + " pf=" + pp.palissadeFronton + " ind=" + pp.indice + " dp=" + pp.iDernierPremier + " active=" + pp.gameObject.activeInHierarchy);
+                break;
             case "quit":
                 Application.Quit();
                 break;

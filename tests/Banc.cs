@@ -15,7 +15,7 @@ public class Banc : IDisposable
     public static Server.Store Store;
     public readonly StringWriter Sortie = new StringWriter();
 
-    public Banc()
+    public Banc(string api = null)
     {
         if (serveur == null)
         {
@@ -31,11 +31,17 @@ public class Banc : IDisposable
         }
         Engine.Out = Sortie;
         Engine.Log = TextWriter.Null;
-        SceneBuilder.ApiUrl = Adresse + "/api/";
+        SceneBuilder.ApiUrl = api ?? Adresse + "/api/";
         SceneBuilder.UploadUrl = Adresse + "/upload";
         SceneBuilder.DeepLinkKey = null;
         SceneBuilder.Load();
         Engine.Step();
+    }
+
+    public static void Configurer(string cle, string valeur)
+    {
+        if (serveur == null) new Banc().Dispose();
+        serveur.Configuration[cle] = valeur;
     }
 
     public string Run(params string[] lignes)
