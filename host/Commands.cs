@@ -78,10 +78,6 @@ public static class Commands
             case "show":
                 Show(Objet(mots, 1), 0, output);
                 break;
-            case "debugposts":
-                foreach (poteau pp in UnityEngine.Object.FindObjectsByType<poteau>(FindObjectsInactive.Include, FindObjectsSortMode.None))
-                    if (pp.paliFrontonObjet == null) output.WriteLine("DBG " + pp.transform.parent?.name + " " + pp.name + " pf=" + pp.palissadeFronton + " ind=" + pp.indice + " dp=" + pp.iDernierPremier + " active=" + pp.gameObject.activeInHierarchy);
-                break;
             case "quit":
                 Application.Quit();
                 break;
@@ -90,7 +86,6 @@ public static class Commands
         }
     }
 
-    // OBJECT: a name among all scene objects (active or not, depth first), then /index or /name steps.
     public static GameObject Find(string spec)
     {
         string[] parts = spec.Split('/');
@@ -144,7 +139,6 @@ public static class Commands
         return mots[i];
     }
 
-    // The line after its first n words, spaces inside kept.
     static string Reste(string line, int n)
     {
         int i = 0;
@@ -153,7 +147,7 @@ public static class Commands
             while (i < line.Length && char.IsWhiteSpace(line[i])) i++;
             while (i < line.Length && !char.IsWhiteSpace(line[i])) i++;
         }
-        if (i < line.Length) i++;
+        if (n > 0 && i < line.Length) i++;
         return i < line.Length ? line.Substring(i).TrimEnd('\r', '\n') : "";
     }
 
@@ -291,7 +285,6 @@ public static class Commands
         }
     }
 
-    // As an event camera does: drag events on the icon, OnDragOver/OnDragOut on the 3D target.
     static void Drag(GameObject icone, GameObject cible)
     {
         var ped = new PointerEventData(EventSystem.current) { pointerDrag = icone };

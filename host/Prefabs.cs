@@ -7,7 +7,7 @@ public static class Prefabs
 {
     static Material matPoteaux, matEntretoises, matGrilles, matInox, matDore, matVert, matOrange, matRouge;
 
-    public static void Register(Materials m)
+    public static void Register(MateriauxScene m)
     {
         matPoteaux = m.poteaux; matEntretoises = m.entretoises; matGrilles = m.grilles; matInox = m.inox;
         matDore = m.dore; matVert = m.vert; matOrange = m.orange; matRouge = m.rouge;
@@ -49,7 +49,6 @@ public static class Prefabs
         Resources.Register("objets/" + prefab.name, prefab);
     }
 
-    // Post: children 0-5 = heights 1-6 (volley: 0-4 = heights 2-6), then fixings and plate.
     static GameObject Poteau(string nom, bool bVolley, bool bBut)
     {
         GameObject root = Go(nom);
@@ -120,7 +119,6 @@ public static class Prefabs
         Mesh(Go("plaque", pl), matPoteaux);
     }
 
-    // Panel prefab: [0] the level-1 grille, [1] the visible mesh (corners also [2] the corner post).
     static GameObject Grille(string nom, int largeur, bool bAngle, bool bAngleRond)
     {
         GameObject root = Go(nom);
@@ -132,7 +130,6 @@ public static class Prefabs
         return root;
     }
 
-    // Adds under holder: [0] "grille" (level 1 with levels 2/3 and net extensions), [1] "maille".
     static grille Panneau(GameObject holder, int largeur, bool bAngle, bool bAngleRond, bool bPortail)
     {
         GameObject go = Go("grille", holder);
@@ -172,7 +169,6 @@ public static class Prefabs
         return g;
     }
 
-    // Brazilian goal: [0] model with the basket variants at child(h), [4] a panel (child(4).child(0)).
     static GameObject ButBresilien(string nom)
     {
         GameObject root = Go(nom);
@@ -199,7 +195,6 @@ public static class Prefabs
         return nom == "butBresilien2m" ? 2 : 0;
     }
 
-    // Main goal: [0] model whose child 8 holds the two line sets, option children, a goal camera.
     static GameObject But()
     {
         GameObject root = Go("but");
@@ -241,7 +236,6 @@ public static class Prefabs
         return tab;
     }
 
-    // Gate: children 0/1/2 = frame heights 1/2/3 m, child 2 holding a panel; fixings and nets after.
     static GameObject Portail(string nom)
     {
         GameObject root = Go(nom);

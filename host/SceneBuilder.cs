@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using TMPro;
 
-public class Materials
+public class MateriauxScene
 {
     public Material poteaux, entretoises, entretoisesCacheVis, grilles, grillesHautBut, inox, piste, terrain, raquette, pf, bois, plastique,
         dore, vert, orange, rouge, filet, lignes;
@@ -18,7 +18,7 @@ public static class SceneBuilder
     public static string UploadUrl = Env("UPLOAD_URL", "http://127.0.0.1:5080/upload");
     public static string DeepLinkKey = Environment.GetEnvironmentVariable("DEEPLINK_KEY");
 
-    static Materials m;
+    static MateriauxScene m;
     static Global g;
     static accueil acc;
     static savePHP php;
@@ -40,7 +40,6 @@ public static class SceneBuilder
         return string.IsNullOrEmpty(v) ? defaut : v;
     }
 
-    // Loads the scene as the player does at start and on Application.LoadLevel(0).
     public static void Load()
     {
         Engine.SceneLoader = i => Load();
@@ -75,7 +74,7 @@ public static class SceneBuilder
 
     static void Materiaux()
     {
-        m = new Materials
+        m = new MateriauxScene
         {
             poteaux = Mat("MatPoteaux"), entretoises = Mat("MatEntretoises"), entretoisesCacheVis = Mat("MatEntretoisesCacheVis"),
             grilles = Mat("MatGrilles"), grillesHautBut = Mat("MatGrillesHautBut"), inox = Mat("MatInox"), piste = Mat("MatPiste"),
@@ -967,8 +966,6 @@ public static class SceneBuilder
         return t;
     }
 
-    // ===== helpers (also used by Prefabs) =====
-
     public static GameObject Go(string nom, GameObject parent = null, bool actif = true)
     {
         GameObject go = new GameObject(nom);
@@ -1052,7 +1049,6 @@ public static class SceneBuilder
         return t;
     }
 
-    // An InputField with its display text child, which mirrors the text as Unity's textComponent does.
     static InputField Inp(GameObject parent, string nom, string texte, string nomTexte = "Text")
     {
         GameObject go = Go(nom, parent);

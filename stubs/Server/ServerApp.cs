@@ -66,7 +66,7 @@ public static class ServerApp
 
         api.MapGet("/codes", (HttpRequest req) =>
         {
-            int n = store.EnvoyerCodes(req.Query["telephone"], req.Query["cp"]);
+            int n = store.EnvoyerCodes(req.Query["telephone"], req.Query["cp"], req.Query.ContainsKey("ville"));
             return Results.Json(new { status = "OK", result = $"{n} code(s) sent" });
         });
 

@@ -89,11 +89,11 @@ public class Store
         }
     }
 
-    public int EnvoyerCodes(string telephone, string cp)
+    public int EnvoyerCodes(string telephone, string cp, bool enAttente = false)
     {
         lock (verrou)
         {
-            var codes = Bases(telephone, cp).Select(p => p.Code).ToList();
+            var codes = Bases(telephone, cp).Where(p => !enAttente || p.EnAttente).Select(p => p.Code).ToList();
             if (codes.Count > 0)
                 Envoyer($"SMS {Telephone(telephone)}: code{(codes.Count > 1 ? "s" : "")} {string.Join(", ", codes)}");
             return codes.Count;
