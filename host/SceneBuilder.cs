@@ -186,7 +186,7 @@ public static class SceneBuilder
     {
         GameObject canvas = CanvasGo("CanvasAccueil");
         panneauAccueil = Go("PanneauAccueil", canvas);
-        texteVersion = Txt(panneauAccueil, "TexteVersion", "");
+        texteVersion = Txt(canvas, "TexteVersion", "");
         toggleBNouveau = Tog(panneauAccueil, "ToggleBNouveau", true);
         Btn(panneauAccueil, "BoutonNouveauProjet", () => acc.nouveauProjet());
         Btn(panneauAccueil, "BoutonOuvrirProjet", () => acc.ouvrirProjet());

@@ -105,7 +105,7 @@ public class importTexture : MonoBehaviour
                 // EXTERNALISATION DES FICHIERS
                 
                     FileBrowser.ShowLoadDialog((paths) => { LoadJPGPNG0(paths[0]); },
-                        () => { Debug.Log("File selection cancelled"); },
+                        () => { Debug.Log("File selection cancelled"); FileWindowClosed(); },
                         FileBrowser.PickMode.Files, false, null, null, "Load",
                         "Select");
                 
