@@ -302,6 +302,8 @@ public static class Commands
         sb.Append(' ', profondeur * 2).Append(go.name).Append(go.activeSelf ? " active" : " inactive");
         Vector3 p = go.transform.localPosition;
         sb.Append(" pos=(").Append(Nombre(p.x)).Append(", ").Append(Nombre(p.y)).Append(", ").Append(Nombre(p.z)).Append(')');
+        Vector3 r = go.transform.localEulerAngles;
+        if (r != Vector3.zero) sb.Append(" rot=(").Append(Nombre(r.x)).Append(", ").Append(Nombre(r.y)).Append(", ").Append(Nombre(r.z)).Append(')');
         foreach (Component c in go.GetComponents<Component>())
         {
             switch (c)
@@ -317,7 +319,16 @@ public static class Commands
                         .Append(" blocksRaycasts=").Append(Bool(cg.blocksRaycasts));
                     break;
                 case Selectable s: sb.Append(" interactable=").Append(Bool(s.interactable)); break;
+                case Camera cam:
+                    sb.Append(" camera=").Append(Bool(cam.enabled)).Append(" cullingMask=").Append(cam.cullingMask).Append(" fov=").Append(Nombre(cam.fieldOfView));
+                    break;
+                case Collider col: sb.Append(" collider=").Append(Bool(col.enabled)); break;
+                case Renderer rd when rd.sharedMaterial != null: sb.Append(" material=").Append(rd.sharedMaterial.name); break;
+                case Behaviour b when !b.enabled: sb.Append(' ').Append(b.GetType().Name).Append("=false"); break;
             }
+            if (c is Image img && img.overrideSprite != null) sb.Append(" sprite=").Append(img.overrideSprite.name);
+            if (c is Graphic gr && gr.color != Color.white)
+                sb.Append(" color=(").Append(string.Join(", ", new[] { gr.color.r, gr.color.g, gr.color.b, gr.color.a }.Select(Nombre))).Append(')');
             if (c != null && c.GetType().Assembly == projet) sb.Append(' ').Append(Champs(c));
         }
         output.WriteLine(sb.ToString());

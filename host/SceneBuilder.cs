@@ -569,7 +569,11 @@ public static class SceneBuilder
             Tog(types.gameObject, "ToggleTypeGrille" + i, i == 0, types).onValueChanged.AddListener(b => g.changeTypeGrille(v));
         }
         ToggleGroup hauteurs = Grp(p, "GroupeHauteurGrille");
-        for (int i = 1; i <= 3; i++) Tog(hauteurs.gameObject, "ToggleHauteurGrille" + i, i == 1, hauteurs, i + " m");
+        for (int i = 1; i <= 3; i++)
+        {
+            int h = i;
+            Tog(hauteurs.gameObject, "ToggleHauteurGrille" + i, i == 1, hauteurs, i + " m").onValueChanged.AddListener(b => g.changeHauteurGrille(b, h));
+        }
         Tog(p, "ToggleAffichageGrille", true).onValueChanged.AddListener(b => g.changeAffichageGrille(b));
         Btn(p, "BoutonFermerGrille", () => g.desactiverGrilleSelec());
     }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 /// <summary>
 /// Grille (panneau) d'une palissade ou d'un fronton, niveaux 1 à 3. Le niveau 1 porte la ligne ;
@@ -203,6 +204,19 @@ public class grille : MonoBehaviour
             GameObject.Find("PanelE31").GetComponent<notifierAnimPanneaux>().ouvrirPanneau31(true);
             Global.grilleSelec = this;
             activerGrille(true);
+            majUIGrille();
         }
+    }
+
+    // Les toggles du panneau reprennent la grille choisie, sans relancer leurs actions.
+    private void majUIGrille()
+    {
+        grille base1 = niveau > 1 ? transform.parent.GetComponent<grille>() : this;
+        GameObject toggleHauteur = GameObject.Find("ToggleHauteurGrille" + base1.taille);
+        if (toggleHauteur != null)
+            toggleHauteur.GetComponent<Toggle>().SetIsOnWithoutNotify(true);
+        GameObject toggleType = GameObject.Find("ToggleTypeGrille" + perso);
+        if (toggleType != null)
+            toggleType.GetComponent<Toggle>().SetIsOnWithoutNotify(true);
     }
 }

@@ -25,9 +25,22 @@ public class Banc : IDisposable
             Store = serveur.Services.GetRequiredService<Server.Store>();
         }
         Engine.Clear();
+        // ConstructorInfo.Invoke ne relance pas un constructeur statique déjà passé : remise à zéro,
+        // puis appel direct du .cctor.
         foreach (Type type in typeof(Global).Assembly.GetTypes())
         {
-            type.TypeInitializer?.Invoke(null, null);
+            if (type.ContainsGenericParameters) continue;
+            foreach (FieldInfo champ in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (!champ.IsLiteral && !champ.IsInitOnly)
+                    champ.SetValue(null, champ.FieldType.IsValueType ? Activator.CreateInstance(champ.FieldType) : null);
+            }
+            if (type.TypeInitializer == null) continue;
+            var cctor = new System.Reflection.Emit.DynamicMethod("cctor", null, Type.EmptyTypes, type.Module, true);
+            var il = cctor.GetILGenerator();
+            il.Emit(System.Reflection.Emit.OpCodes.Call, type.TypeInitializer);
+            il.Emit(System.Reflection.Emit.OpCodes.Ret);
+            cctor.Invoke(null, null);
         }
         Engine.Out = Sortie;
         Engine.Log = TextWriter.Null;

@@ -237,7 +237,7 @@ public class ProjetTests
     }
 
     [Fact]
-    public void UnLienProfondChiffreOuvreLeProjet()
+    public async Task UnLienProfondChiffreOuvreLeProjet()
     {
         var banc = NouveauProjet("710700001", "38700");
         banc.Run("toggle ToggleVolley off", "click BoutonSauvegarder");
@@ -264,9 +264,9 @@ public class ProjetTests
         hote.StandardInput.WriteLine("show ToggleVolley");
         hote.StandardInput.WriteLine("show PanneauWait");
         hote.StandardInput.Close();
-        string sortie = hote.StandardOutput.ReadToEnd();
-        hote.WaitForExit();
-        journal.Wait();
+        string sortie = await hote.StandardOutput.ReadToEndAsync();
+        await hote.WaitForExitAsync();
+        await journal;
 
         Assert.Contains("CartoucheCodeProjetHeader active pos=(0, 0, 0) text=\"" + code + "\"", sortie);
         Assert.Contains("ToggleVolley active pos=(0, 0, 0) isOn=false", sortie);

@@ -1,3 +1,4 @@
+// Stands in for the project's REST and image-upload servers: routes and settings.
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Nodes;

@@ -1,3 +1,4 @@
+// Stands in for the project's REST server: the in-memory store of projects, sections, images and sent messages.
 using System.Globalization;
 using System.Text.Json.Nodes;
 

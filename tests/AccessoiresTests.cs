@@ -1,0 +1,151 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// J20, J21 : accessoires glissés sur les capteurs des palissades et des frontons, puis supprimés.
+public class AccessoiresTests
+{
+    static int telephone = 620000000 + new System.Random().Next(1000000);
+
+    internal static Banc Ouvrir()
+    {
+        var banc = new Banc();
+        banc.Attendre();
+        banc.Run("call accueil nouveauProjet", "type InputNom Dupont", "type InputTelephoneInternational 33",
+            "type InputTelephone 0" + (telephone++), "type InputCP 75001", "type InputVille Paris", "call savePHP saveProject");
+        banc.Attendre();
+        return banc;
+    }
+
+    // "nom@position" des accessoires posés sur une ligne.
+    static string[] Accessoires(string ligne)
+    {
+        return Banc.Objet(ligne).GetComponentsInChildren<accessoires>().Where(a => a.transform.parent.name == ligne)
+            .Select(a => a.nomAccessoire + "@" + a.indicePos).ToArray();
+    }
+
+    static int[] Poteaux(string ligne)
+    {
+        return Banc.Objet(ligne).GetComponentsInChildren<poteau>().Where(p => p.transform.parent.name == ligne)
+            .Select(p => p.indice).OrderBy(i => i).ToArray();
+    }
+
+    static int Capteur(string chemin) => Banc.Comp<capteurAccessoire>(chemin + "/0").indiceBloc;
+
+    // Glisse l'icône sur le capteur et rend la position du capteur.
+    static int Poser(Banc banc, string icone, string capteur)
+    {
+        int i = Capteur(capteur);
+        Assert.Equal("", banc.Run("drag " + icone + " " + capteur + "/0"));
+        banc.Attendre();
+        return i;
+    }
+
+    [Fact]
+    public void ChaqueAccessoireGlisseSurUnCapteurLibreEstPose()
+    {
+        var banc = Ouvrir();
+        int portail = Poser(banc, "DragInsertAccessoirePortail", "Capteurs2mHaut/3");
+        Assert.Contains("accessoirePortail2m@" + portail, Accessoires("PalissadeHaut"));
+        int[] poteaux = Poteaux("PalissadeHaut");
+        Assert.Contains(portail - 4, poteaux);
+        Assert.Contains(portail + 4, poteaux);
+        Assert.DoesNotContain(poteaux, i => i > portail - 4 && i < portail + 4);
+        Assert.Null(Global.CapteurReceptionAccessoire);
+        Assert.Null(GameObject.Find("conteneurBoiteRouge(Clone)"));
+
+        int pmr = Poser(banc, "DragInsertAccessoirePMR", "Capteurs2mBas/2");
+        banc.Run("toggle ToggleTailleAccessoire1 on");
+        int portailDroite = Poser(banc, "DragInsertAccessoirePortailDroite", "Capteurs1mBas/14");
+        Assert.Equal(new[] { "accessoirePMR2m@" + pmr, "accessoirePortailDroite1m@" + portailDroite }, Accessoires("palissadeBas"));
+
+        int poubelle = Poser(banc, "DragInsertAccessoirePoubelle", "CapteursPoubelleHaut/0");
+        int banc2 = Poser(banc, "DragInsertAccessoireBanc", "CapteursAssisDeboutHaut/0");
+        int velo = Poser(banc, "DragInsertAccessoireAppuiVelo", "CapteursPoubelleBas/1");
+        int coffre = Poser(banc, "DragInsertAccessoireCoffre", "CapteursCoffreBas/1");
+        Assert.Contains("accessoirePoubelle@" + poubelle, Accessoires("PalissadeHaut"));
+        Assert.Contains("accessoireBanc@" + banc2, Accessoires("PalissadeHaut"));
+        Assert.Contains("accessoireAppuiVelo@" + velo, Accessoires("palissadeBas"));
+        Assert.Contains("accessoireCoffre@" + coffre, Accessoires("palissadeBas"));
+        Assert.Equal(0.8f, Banc.Objet("accessoirePoubelle(Clone)").transform.localPosition.z, 3);
+
+        int poubelleG = Poser(banc, "DragInsertAccessoirePoubelle2026", "ConteneurCapteursPoubelleGauche/0");
+        int veloD = Poser(banc, "DragInsertAccessoireRackVelo", "ConteneurCapteursVeloDroite/1");
+        int coffreD = Poser(banc, "DragInsertAccessoireCoffre", "ConteneurCapteursCoffrePalissadeDroite/0");
+        Assert.Equal(new[] { "accessoirePoubelle2026@" + poubelleG }, Accessoires("FrontonGauche"));
+        Assert.Equal(new[] { "accessoireRackVelo@" + veloD, "accessoireCoffre@" + coffreD }, Accessoires("FrontonDroite"));
+        banc.Dispose();
+    }
+
+    [Fact]
+    public void AvecLesInsertsA3mLePortailPrend3m()
+    {
+        var banc = Ouvrir();
+        banc.Run("toggle ToggleTailleAccessoire3 on");
+        Assert.False(Banc.Objet("DragInsertAccessoirePortailDroite").activeSelf);
+        Assert.Equal(0, Banc.Comp<CanvasGroup>("DragInsertAccessoirePMR").alpha);
+        Poser(banc, "DragInsertAccessoirePortail", "Capteurs3mHaut/2");
+        Assert.StartsWith("accessoirePortail3m@", Assert.Single(Accessoires("PalissadeHaut")));
+        float x = Banc.Objet("accessoirePortail3m(Clone)").transform.localPosition.x;
+        var poteaux = Banc.Objet("PalissadeHaut").GetComponentsInChildren<poteau>().Select(p => p.transform.localPosition.x).ToArray();
+        Assert.Contains(poteaux, p => Mathf.Abs(p - x) < 0.01f);
+        Assert.Contains(poteaux, p => Mathf.Abs(p - x - 3) < 0.01f);
+        Assert.DoesNotContain(poteaux, p => p > x + 0.01f && p < x + 2.99f);
+        Assert.NotNull(Banc.Objet("PalissadeHaut/grille1m(Clone)"));
+        banc.Dispose();
+    }
+
+    [Fact]
+    public void SupprimerUnAccessoireDemandeConfirmation()
+    {
+        var banc = Ouvrir();
+        int portail = Poser(banc, "DragInsertAccessoirePortail", "Capteurs2mHaut/3");
+        float x = Banc.Objet("accessoirePortail2m(Clone)").transform.localPosition.x;
+        banc.Run("click accessoirePortail2m(Clone)");
+        Assert.False(Banc.Objet("PanelAlertes/6").activeSelf);
+
+        banc.Run("toggle ToggleAccessoiresEffacables on", "click accessoirePortail2m(Clone)");
+        Assert.True(Banc.Objet("PanelAlertes/6").activeSelf);
+        Assert.Equal(1, Banc.Comp<CanvasGroup>("PanelAlertes").alpha);
+        banc.Run("click BoutonAnnulerSuppression");
+        Assert.False(Banc.Objet("PanelAlertes/6").activeSelf);
+        Assert.Contains("accessoirePortail2m@" + portail, Accessoires("PalissadeHaut"));
+
+        banc.Run("click accessoirePortail2m(Clone)", "click BoutonConfirmerSuppression");
+        banc.Attendre();
+        Assert.Empty(Accessoires("PalissadeHaut"));
+        Assert.Contains(Banc.Objet("PalissadeHaut").GetComponentsInChildren<Transform>(),
+            t => t.name == "grille2m(Clone)" && Mathf.Abs(t.localPosition.x - x) < 0.01f);
+        Assert.Equal(0, Banc.Comp<CanvasGroup>("PanelAlertes").alpha);
+
+        int velo = Poser(banc, "DragInsertAccessoireAppuiVelo", "ConteneurCapteursVeloGauche/0");
+        banc.Run("click accessoireAppuiVelo(Clone)", "click BoutonConfirmerSuppression");
+        banc.Attendre();
+        Assert.Empty(Accessoires("FrontonGauche"));
+        Assert.Contains(velo, Banc.Objet("ConteneurCapteursVeloGauche").GetComponentsInChildren<capteurAccessoire>().Select(c => c.indiceBloc));
+        banc.Dispose();
+    }
+
+    [Fact]
+    public void HorsDUnCapteurVisibleRienNEstPose()
+    {
+        var banc = Ouvrir();
+        banc.Run("drag DragInsertAccessoireBanc -", "drag DragInsertAccessoirePortail PalissadeHaut/1");
+        banc.Attendre();
+        Assert.Empty(Accessoires("PalissadeHaut"));
+
+        // Un poteau rehaussé masque les capteurs de 1 m à côté de lui.
+        banc.Run("toggle ToggleModePareBallon on", "toggle ToggleHauteurPB02 on");
+        banc.Attendre();
+        capteurAccessoire masque = Banc.Objet("Capteurs1mHaut").GetComponentsInChildren<capteurAccessoire>(true).First(c => !c.gameObject.activeSelf);
+        banc.Run("toggle ToggleTailleAccessoire1 on", "drag DragInsertAccessoirePortail Capteurs1mHaut/" + masque.transform.parent.GetSiblingIndex() + "/0");
+        banc.Attendre();
+        Assert.Empty(Accessoires("PalissadeHaut"));
+
+        // À droite, le côté du but rempli (4) retire le capteur du poteau voisin du but.
+        int[] gauche = Banc.Objet("ConteneurCapteursPoubelleGauche").GetComponentsInChildren<capteurAccessoire>().Select(c => c.indiceBloc).ToArray();
+        int[] droite = Banc.Objet("ConteneurCapteursPoubelleDroite").GetComponentsInChildren<capteurAccessoire>().Select(c => c.indiceBloc).ToArray();
+        Assert.Single(gauche.Except(droite));
+        banc.Dispose();
+    }
+}
