@@ -619,7 +619,7 @@ public static class SceneBuilder
     static void PanneauPhoto(GameObject p)
     {
         Btn(p, "BoutonImporterPhoto", () => imp.openBrowser());
-        Btn(p, "BoutonPhoto", () => imp.clicBoutonPhoto());
+        Btn(canvaHeader, "BoutonPhoto", () => imp.clicBoutonPhoto());
         texteImporter = Txt(p, "TexteImporter", "Importer une photo").gameObject;
         texteEffacer = Txt(p, "TexteEffacer", "Effacer la photo").gameObject;
         texteEffacer.SetActive(false);

@@ -99,7 +99,7 @@ public class importTexture : MonoBehaviour
                 bActuAccessoireEffacable = Global.bAccessoiresEffacables;
                 scriptglobal.switchBAccessoiresEffacables(false);
                 // The orbit camera is turned off while the dialog is open; LoadJPGPNG0 turns it
-                // back on.
+                // back on, or FileWindowClosed after a cancel.
                 cameraMain.enabled = false;
 
                 // EXTERNALISATION DES FICHIERS

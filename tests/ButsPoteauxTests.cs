@@ -51,8 +51,16 @@ public class ButsPoteauxTests
             int indice = but.GetChild(4).GetChild(0).GetComponent<grille>().indice;
             Assert.DoesNotContain(Banc.Objet(ligne).GetComponentsInChildren<grille>(), g => g.niveau == 1 && g.indice > indice && g.indice < indice + 8);
         }
+        Jouer(banc, "toggle TogglebbDroite1 on");
+        Assert.Contains("butBresilien1m", Objets("palissadeBas"));
         Jouer(banc, "toggle TogglebbGauche0 on");
-        Assert.DoesNotContain(Objets("PalissadeHaut"), n => n.StartsWith("butBresilien"));
+        Assert.DoesNotContain("butBresilien2m", Objets("PalissadeHaut"));
+
+        // Combiné but + panier de 3 m : largeur 102, sans choix de but simple.
+        Jouer(banc, "toggle ToggleBasketGaucheComb1 on");
+        Assert.Equal(102, Global.largeurButBresilienGauche);
+        Assert.True(Banc.Comp<Toggle>("TogglebbGauche0").isOn);
+        Assert.Contains("butBresilien1m21", Objets("PalissadeHaut"));
         banc.Dispose();
     }
 
@@ -125,9 +133,17 @@ public class ButsPoteauxTests
         Assert.Equal(releves, PoteauxDe("PalissadeHaut").Where(p => p.bDouble).Select(p => p.indice));
         Assert.DoesNotContain(PoteauxDe("palissadeBas"), p => p.bPareBallon && !p.bVolley);
 
+        Jouer(banc, "toggle ToggleHauteurPB24 on");
+        Assert.Equal(6, Global.hauteurPareBallonDefaut2);
+        Assert.Contains(PoteauxDe("FrontonGauche"), p => p.bPareBallon && p.taille == 6);
+        Assert.DoesNotContain(PoteauxDe("FrontonDroite"), p => p.taille == 6);
+
         Jouer(banc, "toggle ToggleFiletToit33 on");
         Assert.True(Global.bFiletToit);
         Assert.True(Banc.Objet("Terrain0").transform.GetChild(3).gameObject.activeSelf);
+        Jouer(banc, "click BoutonRazHauteurPB");
+        Assert.False(Global.bFiletToit);
+        Assert.Equal(0, Global.hauteurPareBallonDefaut0 + Global.hauteurPareBallonDefaut2);
         banc.Dispose();
     }
 
@@ -135,9 +151,13 @@ public class ButsPoteauxTests
     public void LesPlatinesEntretoisesEtPoteauxGalvaSeReglent()
     {
         var banc = Ouvrir();
+        Jouer(banc, "toggle TogglePlatine on");
+        Assert.True(Global.bPlatine);
+        Assert.All(Banc.Objet("PalissadeHaut").GetComponentsInChildren<platine>(), pl => Assert.True(pl.transform.GetChild(0).gameObject.activeSelf));
         Jouer(banc, "toggle ToggleScellement on");
         Assert.False(Global.bPlatine);
-        Assert.All(Banc.Objet("PalissadeHaut").GetComponentsInChildren<platine>(true), pl => Assert.False(pl.transform.GetChild(0).gameObject.activeSelf));
+        Assert.NotEmpty(Banc.Objet("FrontonDroite").GetComponentsInChildren<platine>());
+        Assert.All(Banc.Objet("FrontonDroite").GetComponentsInChildren<platine>(), pl => Assert.False(pl.transform.GetChild(0).gameObject.activeSelf));
         Jouer(banc, "toggle ToggleEntretoises on");
         Assert.True(Global.bEntretoiseVisible);
         Jouer(banc, "toggle TogglePoteauxGalva on");

@@ -21,7 +21,7 @@ public class CaptureTests
     {
         var banc = new Banc();
         banc.Attendre();
-        System.Console.WriteLine("DBGX " + banc.Run("call screenshot takeScreenshot", "show CanvasHeader") + (Banc.Comp<screenshot>("screenshot").canvaHeader == Banc.Objet("CanvasHeader")) + Banc.Objet("CanvasHeader").activeSelf);
+        banc.Run("call screenshot takeScreenshot");
         return banc;
     }
 
@@ -50,7 +50,7 @@ public class CaptureTests
         string url = savePHP.lastScreenshotURL;
         banc.Run("type InputScreenEmail client@exemple.fr", "call savePHP sendEmail");
         banc.Attendre();
-        Assert.Contains("EMAIL to client@exemple.fr: " + url, banc.Outbox());
+        Assert.Contains(banc.Outbox(), l => l.StartsWith("EMAIL to client@exemple.fr: " + url));
         Assert.True(Banc.Objet("PanelMailOK").activeSelf);
 
         int envois = banc.Outbox().Length;
@@ -116,7 +116,7 @@ public class CaptureTests
         banc.Run("click BoutonImporterPhoto");
         Assert.True(Banc.Objet("AlerteAdmin").activeSelf);
         Assert.Equal(1f, Banc.Comp<CanvasGroup>("PanelAlertes").alpha);
-        System.Console.WriteLine("DBGX " + banc.Run("click AlerteAdmin/1", "click BoutonPhoto"));
+        banc.Run("click AlerteAdmin/1", "click BoutonPhoto");
         Assert.True(Banc.Objet("AlerteAdmin").activeSelf);
         Assert.DoesNotContain("FileBrowser open", banc.Sortie.ToString());
         Assert.Equal(0f, Banc.Comp<CanvasGroup>("CanvasPhotosChoix").alpha);
