@@ -94,7 +94,7 @@ public class CaptureTests
             Global.bAdmin = true;
             banc.Run("call screenshot takeScreenshot");
             banc.Attendre();
-            string[] fichiers = Directory.GetFiles(Path.Combine(dossier, "FreeSport-3D"), "*.png");
+            string[] fichiers = Directory.GetFiles(Directory.GetDirectories(dossier).Single(), "*.png");
             Assert.Single(fichiers);
             Assert.Equal((Screen.width * 2, Screen.height * 2), Taille(File.ReadAllBytes(fichiers[0])));
             Assert.True(Banc.Objet("AlerteScreen").activeSelf);
