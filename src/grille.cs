@@ -41,13 +41,14 @@ public class grille : MonoBehaviour
         if (paliFrontonObjet == null && niveau == 1)
         {
             palissade pal = GetComponentInParent<palissade>();
+            fronton fr = GetComponentInParent<fronton>();
             if (pal != null)
             {
                 paliFrontonObjet = pal.gameObject;
             }
-            else if (GetComponentInParent<fronton>() != null)
+            else if (fr != null)
             {
-                paliFrontonObjet = GetComponentInParent<fronton>().gameObject;
+                paliFrontonObjet = fr.gameObject;
             }
         }
     }
