@@ -48,16 +48,16 @@ public static class Commands
                 Call(Objet(mots, 1), Mot(mots, 2), Reste(line, 3), output);
                 break;
             case "type":
-                Taper(Objet(mots, 1), Reste(line, 2));
+                Taper(Atteignable(Objet(mots, 1)), Reste(line, 2));
                 break;
             case "toggle":
-                Composant<Toggle>(Objet(mots, 1)).isOn = Bool(Mot(mots, 2));
+                Composant<Toggle>(Atteignable(Objet(mots, 1))).isOn = Bool(Mot(mots, 2));
                 break;
             case "choose":
-                Composant<Dropdown>(Objet(mots, 1)).value = int.Parse(Mot(mots, 2), inv);
+                Composant<Dropdown>(Atteignable(Objet(mots, 1))).value = int.Parse(Mot(mots, 2), inv);
                 break;
             case "click":
-                Click(Objet(mots, 1), mots.Length > 3 ? new Vector2(Float(mots[2]), Float(mots[3])) : Vector2.zero);
+                Click(Atteignable(Objet(mots, 1)), mots.Length > 3 ? new Vector2(Float(mots[2]), Float(mots[3])) : Vector2.zero);
                 break;
             case "mouse":
                 Input.Click(new Vector3(Float(Mot(mots, 1)), Float(Mot(mots, 2)), 0));
@@ -66,7 +66,7 @@ public static class Commands
                 Input.SetAxis(Mot(mots, 1), Float(Mot(mots, 2)));
                 break;
             case "drag":
-                Drag(Objet(mots, 1), Mot(mots, 2) == "-" ? null : Objet(mots, 2));
+                Drag(Atteignable(Objet(mots, 1)), Mot(mots, 2) == "-" ? null : Atteignable(Objet(mots, 2)));
                 break;
             case "file":
                 if (mots.Length < 2) FileBrowser.Cancel();
@@ -130,6 +130,15 @@ public static class Commands
         string spec = Mot(mots, i);
         GameObject go = Find(spec);
         if (go == null) throw new ArgumentException("no object " + spec);
+        return go;
+    }
+
+    // A user reaches only what is shown and, for a control, interactable.
+    static GameObject Atteignable(GameObject go)
+    {
+        if (!go.activeInHierarchy) throw new ArgumentException(go.name + " is not active");
+        Selectable s = go.GetComponent<Selectable>();
+        if (s != null && !(s.enabled && s.IsInteractable())) throw new ArgumentException(go.name + " is not interactable");
         return go;
     }
 

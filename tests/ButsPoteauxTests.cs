@@ -108,7 +108,7 @@ public class ButsPoteauxTests
         Assert.Equal(1, p.taille);
         Jouer(banc, "toggle TogglePoteauxEditables on", "click " + Chemin(p));
         Assert.Same(p, Global.poteauSelec);
-        Jouer(banc, "toggle TogglePoteauDouble on", "toggle TogglePoteauRehausse on");
+        Jouer(banc, "toggle TogglePoteauRehausse on", "click " + Chemin(p), "toggle TogglePoteauDouble on");
         Assert.True(p.bDouble);
         Assert.True(p.bPareBallon);
         Assert.True(p.bPersonnalise);

@@ -67,13 +67,11 @@ public class CaptureTests
     [Fact]
     public void LaMiniatureDuProjetPorteLIdDeVariante()
     {
-        var banc = new Banc();
-        banc.Attendre();
-        accueil.id_projet = 41;
+        var banc = TerrainTests.Ouvrir();
         banc.Run("click BoutonMiniature");
         Assert.False(Banc.Comp<Camera>("MainCamera").enabled);
         banc.Attendre();
-        Assert.Equal((Screen.width / 2, Screen.height / 2), Taille(Banc.Store.Image("projet41.png").Value.Octets));
+        Assert.Equal((Screen.width / 2, Screen.height / 2), Taille(Banc.Store.Image("projet" + accueil.id_projet + ".png").Value.Octets));
         Assert.True(Banc.Comp<Camera>("MainCamera").enabled);
         Assert.False(Banc.Comp<Camera>("CameraScreenshot").enabled);
         Assert.False(Banc.Objet("AlerteScreenWebPlayer").activeSelf);

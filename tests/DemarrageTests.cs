@@ -28,6 +28,10 @@ public class DemarrageTests
         Assert.False(Banc.Objet("MasqueVideoAide").activeSelf);
         Assert.False(Banc.Comp<UnityEngine.UI.Toggle>("TogglePlatine").interactable);
         Assert.True(Banc.Objet("BloqueInputPlatines").activeSelf);
+        // Un contrôle désactivé ou caché refuse l'événement, comme au clic d'un utilisateur.
+        Assert.StartsWith("error: toggle TogglePlatine on", banc.Run("toggle TogglePlatine on"));
+        Assert.False(Global.bPlatine);
+        Assert.StartsWith("error: click BoutonSauvegarder", banc.Run("click BoutonSauvegarder"));
         banc.Run("call Global lancerAideVideo");
         Assert.Contains("OpenURL https://aide.example/video", banc.Sortie.ToString());
         banc.Dispose();

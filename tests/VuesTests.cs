@@ -54,8 +54,7 @@ public class VuesTests
     public void LePleinEcranBasculeEtLaVideoDAideSOuvre()
     {
         Banc.Configurer("VIDEO_AIDE", "https://aide.example/video");
-        var banc = new Banc();
-        banc.Attendre();
+        var banc = Ouvrir();
         banc.Run("click BoutonPleinEcran");
         Assert.False(Screen.fullScreen);
         Assert.Equal((960, 600), (Screen.width, Screen.height));

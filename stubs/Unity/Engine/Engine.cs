@@ -89,10 +89,17 @@ namespace UnityEngine
             while (Busy && Time.timeAsDouble - start < maxSimulatedSeconds && sw.ElapsedMilliseconds < maxRealMilliseconds);
         }
 
+        // Lets that much real time pass, one frame each deltaTime.
         public static void Wait(float seconds)
         {
+            var sw = Stopwatch.StartNew();
             int n = (int)Math.Ceiling(seconds / Time.deltaTime - 1e-4);
-            for (int i = 0; i < n; i++) Step();
+            for (int i = 0; i < n; i++)
+            {
+                Step();
+                long attente = (long)((i + 1) * 1000.0 * Time.deltaTime) - sw.ElapsedMilliseconds;
+                if (attente > 0) Thread.Sleep((int)attente);
+            }
         }
 
         public static IEnumerable<GameObject> SceneRoots() => roots.ToArray();
