@@ -36,7 +36,7 @@ namespace FenceSystem
         {
             // Destroyed posts compare equal to null; posts never placed keep the prefab indice -1.
             var posts = (poteaux ?? new List<poteau>())
-                .Where(p => p != null && p.indice > 0)
+                .Where(p => p != null && Indice(p) > 0)
                 .Distinct()
                 .OrderBy(Pos).ThenBy(p => p.indice)
                 .ToList();
@@ -65,7 +65,7 @@ namespace FenceSystem
             if (eligible.Count == 0) return Sorted(raised);
 
             // Basket posts carry the net attachments and are raised by the caller: gap anchors.
-            var anchors = posts.Where(p => p.bBasket && PB(p.palissadeFronton) > 0).ToList();
+            var anchors = posts.Where(p => p.bBasket && PB(Basket(p)?.palissadeFronton ?? p.palissadeFronton) > 0).ToList();
             float left = Pos(posts[0]), right = Pos(posts[posts.Count - 1]), centre = (left + right) / 2f;
 
             // Rule 3: the centre volley post anchors the symmetry.
@@ -122,7 +122,12 @@ namespace FenceSystem
             return Sorted(raised);
         }
 
-        private static float Pos(poteau p) => p.GetPositionInMeters();
+        private static float Pos(poteau p) => (Indice(p) - 1) / 4.0f;
+
+        // A lateral basket post keeps poteau.indice at -1: its cell and line are on its poteaBasket.
+        private static poteaBasket Basket(poteau p) => p.bBasket ? p.GetComponent<poteaBasket>() : null;
+
+        private static int Indice(poteau p) => Basket(p)?.indice ?? p.indice;
 
         private static List<poteau> Sorted(HashSet<poteau> set) => set.OrderBy(Pos).ThenBy(p => p.indice).ToList();
 
@@ -180,7 +185,7 @@ namespace FenceSystem
         {
             var pal = Owner(p);
             if (pal == null) return DefaultFrame(p.palissadeFronton);
-            return Mathf.Max(pal.getHauteurPrecNextGrille(p.indice, -1), pal.getHauteurPrecNextGrille(p.indice, 1));
+            return Mathf.Max(pal.getHauteurPrecNextGrille(Indice(p), -1), pal.getHauteurPrecNextGrille(Indice(p), 1));
         }
 
         /// <summary>

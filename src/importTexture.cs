@@ -61,11 +61,12 @@ public class importTexture : MonoBehaviour
 
     /// <summary>
     /// Puts the view back to its defaults: orbit camera on, field of view 45, height slider 0,
-    /// focal slider 45, and the camera lock released.
+    /// focal slider 45, the camera lock released, and the accessories state saved in openBrowser.
     /// </summary>
     void FileWindowClosed()
     {
         print("File browser window was closed");
+        scriptglobal.switchBAccessoiresEffacables(bActuAccessoireEffacable);
         cameraMain.enabled = true;
         cameraMain.GetComponent<Camera>().enabled = true;
         bDejaAppliquee = false;

@@ -8,8 +8,10 @@ using UnityEngine.UI;
 /// </summary>
 public class piste : MonoBehaviour
 {
-    public static int longueurTerrain = 3000;
-    public static int largeurTerrain = 1500;
+    const int longueurTerrainDefaut = 3000;
+    const int largeurTerrainDefaut = 1500;
+    public static int longueurTerrain = longueurTerrainDefaut;
+    public static int largeurTerrain = largeurTerrainDefaut;
     // Rayon des demi-cercles de la piste quand QuartOuDemi est faux.
     public static int RayonPisteInfo = 500;
 
@@ -38,6 +40,13 @@ public class piste : MonoBehaviour
 
     // Longueur minimale affichée du terrain (m) pour chaque type d'angle : droit, arrondi, 45°.
     private float[] longueurMinAngle = { 12f, 14f, 14f };
+
+    // Chaque chargement de la scène repart du terrain par défaut, celui qu'affichent les champs.
+    void Awake()
+    {
+        longueurTerrain = longueurTerrainDefaut;
+        largeurTerrain = largeurTerrainDefaut;
+    }
 
     public void InitPiste(bool bInit)
     {

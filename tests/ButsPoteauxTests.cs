@@ -118,6 +118,17 @@ public class ButsPoteauxTests
     }
 
     [Fact]
+    public void LesPoteauxDeBasketLaterauxAncrentLesEcartsDuPareBallon()
+    {
+        var banc = Ouvrir();
+        Jouer(banc, "toggle ToggleBasketGauche1 on", "toggle ToggleBasketDroite2 on", "toggle ToggleModePareBallon on",
+            "toggle ToggleHauteurPB02 on");
+        // Paniers à 7 et 21 m : 1, 10, 14, 18 et 27 m suffisent pour des écarts de 6,2 m au plus.
+        Assert.Equal(new[] { 5, 41, 57, 73, 109 }, PoteauxDe("PalissadeHaut").Where(p => p.bPareBallon && !p.bBasket).Select(p => p.indice));
+        banc.Dispose();
+    }
+
+    [Fact]
     public void UnPareBallonDe5mRehausseEtDoubleLesPoteauxChoisis()
     {
         var banc = Ouvrir();

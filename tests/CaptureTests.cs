@@ -145,7 +145,9 @@ public class CaptureTests
         Assert.Equal("pixelBleu", fond.sprite.name);
         Assert.True(Banc.Objet("TexteImporter").activeSelf);
 
+        Global.bAccessoiresEffacables = true;
         banc.Run("click BoutonImporterPhoto", "file");
+        Assert.True(Global.bAccessoiresEffacables);
         Assert.True(orbite.enabled);
         Assert.True(Banc.Comp<Camera>("MainCamera").enabled);
         Assert.Equal(45f, Banc.Comp<Camera>("MainCamera").fieldOfView);

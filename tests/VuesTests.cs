@@ -94,6 +94,8 @@ public class VuesTests
         Assert.NotEqual(0, accueil.telephone);
         accueil.tabIdVariantes.Add(5);
         Global.bPlatine = false;
+        Assert.DoesNotContain("error", banc.Run("type inputlLongueurTerrain 26", "type inputlLargeurTerrain 13"));
+        Assert.Equal((2600, 1300), (piste.longueurTerrain, piste.largeurTerrain));
 
         banc.Run("call Global restartGame");
         banc.Attendre();
@@ -102,6 +104,7 @@ public class VuesTests
         Assert.Equal(0, accueil.id_projet);
         Assert.Empty(accueil.tabIdVariantes);
         Assert.True(Global.bPlatine);
+        Assert.Equal((3000, 1500), (piste.longueurTerrain, piste.largeurTerrain));
         Assert.NotSame(ancienne, Banc.Objet("PalissadeHaut"));
         Assert.Equal(0, Banc.Objet("PalissadeHaut").transform.childCount);
         Assert.True(Banc.Objet("PanneauAccueil").activeSelf);
