@@ -284,9 +284,9 @@ public static class Commands
             var ped = new PointerEventData(es) { position = position, pressPosition = position };
             foreach (IPointerClickHandler h in go.GetComponents<Component>().OfType<IPointerClickHandler>()) h.OnPointerClick(ped);
             Button bouton = go.GetComponent<Button>();
-            if (bouton != null && bouton.enabled && bouton.IsInteractable()) bouton.onClick.Invoke();
+            if (bouton != null) bouton.onClick.Invoke();
             Toggle t = go.GetComponent<Toggle>();
-            if (t != null && t.enabled && t.IsInteractable() && !(t.isOn && t.group != null && !t.group.allowSwitchOff)) t.isOn = !t.isOn;
+            if (t != null && !(t.isOn && t.group != null && !t.group.allowSwitchOff)) t.isOn = !t.isOn;
         }
         finally
         {

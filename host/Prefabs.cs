@@ -146,12 +146,7 @@ public static class Prefabs
         }
         g.grille2m = n2;
         g.grille3m = n3;
-        GameObject pf45 = Go("pareFilet45", go);
-        pf45.AddComponent<grilleparefilet45>();
-        for (int i = 0; i < 5; i++) Mesh(Go("pareFilet" + (i + 2) + "m", pf45, false), matGrilles);
-        GameObject pf140 = Go("pareFilet140", go);
-        pf140.AddComponent<grilleparefilet140>();
-        for (int i = 0; i < 3; i++) Mesh(Go("pareFilet" + (i + 4) + "m", pf140, false), matGrilles);
+        PareFilets(go);
         return g;
     }
 
@@ -275,10 +270,16 @@ public static class Prefabs
     static void AccessoireLigne(GameObject root)
     {
         Attaches(root);
-        GameObject pf45 = Go("pareFilet45", root);
+        PareFilets(root);
+    }
+
+    // Filets pare-ballon de 45 cm (2 à 6 m) et de 140 cm (4 à 6 m), hauteurs masquées.
+    static void PareFilets(GameObject parent)
+    {
+        GameObject pf45 = Go("pareFilet45", parent);
         pf45.AddComponent<grilleparefilet45>();
         for (int i = 0; i < 5; i++) Mesh(Go("pareFilet" + (i + 2) + "m", pf45, false), matGrilles);
-        GameObject pf140 = Go("pareFilet140", root);
+        GameObject pf140 = Go("pareFilet140", parent);
         pf140.AddComponent<grilleparefilet140>();
         for (int i = 0; i < 3; i++) Mesh(Go("pareFilet" + (i + 4) + "m", pf140, false), matGrilles);
     }

@@ -5,18 +5,6 @@ using Xunit;
 // J20, J21 : accessoires glissés sur les capteurs des palissades et des frontons, puis supprimés.
 public class AccessoiresTests
 {
-    static int telephone = 620000000 + new System.Random().Next(1000000);
-
-    internal static Banc Ouvrir()
-    {
-        var banc = new Banc();
-        banc.Attendre();
-        banc.Run("call accueil nouveauProjet", "type InputNom Dupont", "type InputTelephoneInternational 33",
-            "type InputTelephone 0" + (telephone++), "type InputCP 75001", "type InputVille Paris", "call savePHP saveProject");
-        banc.Attendre();
-        return banc;
-    }
-
     // "nom@position" des accessoires posés sur une ligne.
     static string[] Accessoires(string ligne)
     {
@@ -44,7 +32,7 @@ public class AccessoiresTests
     [Fact]
     public void ChaqueAccessoireGlisseSurUnCapteurLibreEstPose()
     {
-        var banc = Ouvrir();
+        var banc = TerrainTests.Ouvrir();
         int portail = Poser(banc, "DragInsertAccessoirePortail", "Capteurs2mHaut/3");
         Assert.Contains("accessoirePortail2m@" + portail, Accessoires("PalissadeHaut"));
         int[] poteaux = Poteaux("PalissadeHaut");
@@ -80,7 +68,7 @@ public class AccessoiresTests
     [Fact]
     public void AvecLesInsertsA3mLePortailPrend3m()
     {
-        var banc = Ouvrir();
+        var banc = TerrainTests.Ouvrir();
         banc.Run("toggle ToggleTailleAccessoire3 on");
         Assert.False(Banc.Objet("DragInsertAccessoirePortailDroite").activeSelf);
         Assert.Equal(0, Banc.Comp<CanvasGroup>("DragInsertAccessoirePMR").alpha);
@@ -98,7 +86,7 @@ public class AccessoiresTests
     [Fact]
     public void SupprimerUnAccessoireDemandeConfirmation()
     {
-        var banc = Ouvrir();
+        var banc = TerrainTests.Ouvrir();
         int portail = Poser(banc, "DragInsertAccessoirePortail", "Capteurs2mHaut/3");
         float x = Banc.Objet("accessoirePortail2m(Clone)").transform.localPosition.x;
         banc.Run("click accessoirePortail2m(Clone)");
@@ -129,7 +117,7 @@ public class AccessoiresTests
     [Fact]
     public void HorsDUnCapteurVisibleRienNEstPose()
     {
-        var banc = Ouvrir();
+        var banc = TerrainTests.Ouvrir();
         banc.Run("drag DragInsertAccessoireBanc -", "drag DragInsertAccessoirePortail PalissadeHaut/1");
         banc.Attendre();
         Assert.Empty(Accessoires("PalissadeHaut"));

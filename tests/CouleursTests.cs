@@ -19,7 +19,7 @@ public class CouleursTests
     [Fact]
     public void ChaquePartieMontreSaPaletteEtPrendLaCouleurChoisie()
     {
-        var banc = AccessoiresTests.Ouvrir();
+        var banc = TerrainTests.Ouvrir();
         string[] parties = { "Terrain", "Lignes", "Poteaux", "Grilles", "Plastique", "Bois", "Piste" };
         int[] tailles = { 10, 8, 15, 15, 3, 1, 8 };
         for (int i = parties.Length - 1; i >= 0; i--)
@@ -53,7 +53,7 @@ public class CouleursTests
     [Fact]
     public void PlastiqueAuDelaDe2BoisEtGalvaRetombentSurLeurCouleur()
     {
-        var banc = AccessoiresTests.Ouvrir();
+        var banc = TerrainTests.Ouvrir();
         banc.Run("toggle ToggleObjetPlastique on", "call majUIcouleurs changeCouleurAction 5");
         Assert.Equal(0, Couleurs.indiceCouleurPlastique);
         Assert.Equal(Global.couleursPlastique[0], Couleurs.materiauPlastique.color);

@@ -6,25 +6,12 @@ using Xunit;
 // J26, J27, J28, J31, J32 : modes de vue, fenêtre, redémarrage, animations des panneaux et petits comportements.
 public class VuesTests
 {
-    static int telephone = 620000000 + new System.Random().Next(1000000);
-
-    // Un nouveau projet accepté par le serveur ouvre l'appli et bâtit le terrain.
-    static Banc Ouvrir()
-    {
-        var banc = new Banc();
-        banc.Attendre();
-        banc.Run("call accueil nouveauProjet", "type InputNom Leroy", "type InputTelephoneInternational 33",
-            "type InputTelephone " + (telephone++), "type InputCP 69001", "type InputVille Lyon", "call savePHP saveProject");
-        banc.Attendre();
-        return banc;
-    }
-
     static bool Voit(Camera camera, string layer) => (camera.cullingMask & 1 << LayerMask.NameToLayer(layer)) != 0;
 
     [Fact]
     public void LesModesDeVueRetirentEtRendentLesCouches()
     {
-        var banc = Ouvrir();
+        var banc = TerrainTests.Ouvrir();
         Camera principale = Banc.Comp<Camera>("MainCamera");
         Camera but = Banc.Comp<fronton>("FrontonGauche").butFronton.GetComponentsInChildren<Camera>(true)[0];
 
@@ -54,7 +41,7 @@ public class VuesTests
     public void LePleinEcranBasculeEtLaVideoDAideSOuvre()
     {
         Banc.Configurer("VIDEO_AIDE", "https://aide.example/video");
-        var banc = Ouvrir();
+        var banc = TerrainTests.Ouvrir();
         banc.Run("click BoutonPleinEcran");
         Assert.False(Screen.fullScreen);
         Assert.Equal((960, 600), (Screen.width, Screen.height));
@@ -88,7 +75,7 @@ public class VuesTests
     [Fact]
     public void LeRedemarrageRemetLesStatiquesEtRebatitLaScene()
     {
-        var banc = Ouvrir();
+        var banc = TerrainTests.Ouvrir();
         GameObject ancienne = Banc.Objet("PalissadeHaut");
         Assert.True(ancienne.transform.childCount > 0);
         Assert.NotEqual(0, accueil.telephone);
@@ -114,7 +101,7 @@ public class VuesTests
     [Fact]
     public void LesPanneauxEtMenusJouentLeursAnimations()
     {
-        var banc = Ouvrir();
+        var banc = TerrainTests.Ouvrir();
         banc.Run("toggle ToggleReglages on", "toggle ToggleReglages off", "toggle ToggleReglagesAutres on",
             "toggle ToggleMasquerEtape2 on", "toggle ToggleOuvrirPanneau33 on");
         string sortie = banc.Sortie.ToString();
@@ -176,7 +163,7 @@ public class VuesTests
     [Fact]
     public void UnClicDesactiveLeColliderVisePuisLesCapteursChangentDeCouleur()
     {
-        var banc = Ouvrir();
+        var banc = TerrainTests.Ouvrir();
         var journal = new StringWriter();
         Engine.Log = journal;
         BoxCollider poteau = Banc.Objet("PalissadeHaut").GetComponentsInChildren<poteau>()[3].GetComponentInChildren<BoxCollider>();
