@@ -154,6 +154,7 @@ public class importTexture : MonoBehaviour
             else
             {
                 monSprite = pixelBleu;
+                scriptglobal.switchBAccessoiresEffacables(bActuAccessoireEffacable);
                 camVillage.gameObject.SetActive(false);
                 camVille.gameObject.SetActive(false);
                 camCampagne.gameObject.SetActive(false);
@@ -284,6 +285,7 @@ public class importTexture : MonoBehaviour
                     panneauSliders.Open();
                     appliqueImageFond();
                 }
+                wwwImage.Dispose();
             }
     }
 

@@ -922,6 +922,7 @@ public class savePHP : MonoBehaviour
                     dropOptions.Add("Variante " + i.ToString() + " du " + accueil.tabDatesVariantes[i]);
                 }
             }
+            dropVariantes.onValueChanged.RemoveAllListeners();
             dropVariantes.ClearOptions();
             if (dropOptions.Count > 0)
             {
@@ -1464,13 +1465,13 @@ public class savePHP : MonoBehaviour
             }
             else
             {
-                Text myText1 = GameObject.Find("ToggleBasketDroite1").GetComponentInChildren<Text>();
+                Text myText1 = GameObject.Find("ToggleBasketGauche1").GetComponentInChildren<Text>();
 
                 Color color = myText1.color;
                 color.a = 0.5f; // valeur entre 0 (transparent) et 1 (opaque)
                 myText1.color = color;
 
-                Text myText2 = GameObject.Find("ToggleBasketDroite2").GetComponentInChildren<Text>();
+                Text myText2 = GameObject.Find("ToggleBasketGauche2").GetComponentInChildren<Text>();
                 myText2.color = color;
                 if (Global.hauteurPanierBasketLateralGauche == 0)
                 {
@@ -1504,13 +1505,13 @@ public class savePHP : MonoBehaviour
             }
             else
             {
-                Text myText1 = GameObject.Find("ToggleBasketGauche1").GetComponentInChildren<Text>();
+                Text myText1 = GameObject.Find("ToggleBasketDroite1").GetComponentInChildren<Text>();
 
                 Color color = myText1.color;
                 color.a = 0.5f; // valeur entre 0 (transparent) et 1 (opaque)
                 myText1.color = color;
 
-                Text myText2 = GameObject.Find("ToggleBasketGauche2").GetComponentInChildren<Text>();
+                Text myText2 = GameObject.Find("ToggleBasketDroite2").GetComponentInChildren<Text>();
                 myText2.color = color;
 
                 if (Global.hauteurPanierBasketLateralDroite == 0)
@@ -1787,11 +1788,11 @@ public class savePHP : MonoBehaviour
                     scriptCouleurs.changeCouleurAction(response.result.acier, false);
                     scriptCouleurs.indiceCouleurBois = Mathf.Min(0, response.result.bois);
                     scriptCouleurs.selectionnerObjet(6);
-                    scriptCouleurs.changeCouleurAction(response.result.bois, false);
+                    scriptCouleurs.changeCouleurAction(scriptCouleurs.indiceCouleurBois, false);
                     int plast = response.result.plastique > 2 ? 0 : response.result.plastique;
                     scriptCouleurs.indiceCouleurPlastique = plast;
                     scriptCouleurs.selectionnerObjet(5);
-                    scriptCouleurs.changeCouleurAction(response.result.plastique, false);
+                    scriptCouleurs.changeCouleurAction(plast, false);
                     scriptCouleurs.indiceCouleurPiste = response.result.piste;
                     scriptCouleurs.selectionnerObjet(7);
                     scriptCouleurs.changeCouleurAction(response.result.piste, false);

@@ -103,6 +103,7 @@ public class takeScreenshot : MonoBehaviour
             RenderTexture.active = null; // added to avoid errors
             Destroy(rt);
             var bytes = screenShot.EncodeToPNG();
+            Destroy(screenShot);
             var filename = ScreenShotName(resWidth, resHeight);
             if (Global.bAdmin)
             {
@@ -142,6 +143,7 @@ public class takeScreenshot : MonoBehaviour
             RenderTexture.active = null; // added to avoid errors
             Destroy(rt);
             var bytes = screenShot.EncodeToPNG();
+            Destroy(screenShot);
             // The name depends only on the project id, so each new thumbnail for a project reuses
             // the same name.
             var filename = "thumb_project" + accueil.id_projet.ToString() + ".png";
@@ -161,6 +163,7 @@ public class takeScreenshot : MonoBehaviour
         var form = new WWWForm();
         form.AddBinaryData("file", bytes, filename, "image/png");
         bool bProjectScreen = false;
+        bool bEnvoye = false;
         // Project thumbnails are recognised only by comparing the URL string with
         // projectScreenShotURL.
         if (url == projectScreenShotURL)
@@ -185,8 +188,8 @@ public class takeScreenshot : MonoBehaviour
             // Request and wait for the desired page.
             yield return webRequest.SendWebRequest();
 
-            // Every result falls through to the cleanup below. A failure is only logged;
-            // lastScreenshotURL keeps its old value.
+            // Every result falls through to the cleanup below. A failure is logged and shows no
+            // confirmation alert; lastScreenshotURL keeps its old value.
             switch (webRequest.result)
             {
                 case UnityWebRequest.Result.ConnectionError:
@@ -198,10 +201,17 @@ public class takeScreenshot : MonoBehaviour
                     break;
                 case UnityWebRequest.Result.Success:
                     Debug.Log(":\nReceived: " + webRequest.downloadHandler.text);
-                    // Parse errors are not caught, so a non-JSON success body throws and the
-                    // cleanup below is skipped.
-                    BasicPostStructure receivedData = JsonUtility.FromJson<BasicPostStructure>(webRequest.downloadHandler.text);
-                    if (receivedData.status != "OK")
+                    // A non-JSON success body is logged as an error, like a failed upload.
+                    BasicPostStructure receivedData = null;
+                    try
+                    {
+                        receivedData = JsonUtility.FromJson<BasicPostStructure>(webRequest.downloadHandler.text);
+                    }
+                    catch (Exception e)
+                    {
+                        Debug.LogError(": JSON Error: " + e.Message);
+                    }
+                    if (receivedData == null || receivedData.status != "OK")
                     {
                         Debug.Log(":\nReceived: status not OK");
                     }
@@ -210,6 +220,7 @@ public class takeScreenshot : MonoBehaviour
                         if (receivedData.result != null && receivedData.result != "")
                         {
                             print("Finished Uploading Screenshot to" + receivedData.result);
+                            bEnvoye = true;
                             if (!bProjectScreen)
                             {
                                 // Only user screenshots update the URL that popUpImage opens;
@@ -237,7 +248,7 @@ public class takeScreenshot : MonoBehaviour
         conteneurAlerte.interactable = false;
         conteneurAlerte.blocksRaycasts = false;
         panneauWait.SetActive(false);
-        scriptScreenshot.screen(bProjectScreen);
+        scriptScreenshot.screen(bProjectScreen || !bEnvoye);
     }
 
     void enregistreImage(byte[] bytes, string filename)

@@ -43,6 +43,32 @@ public class CaptureTests
     }
 
     [Fact]
+    public void UnEnvoiRateRendLInterfaceSansAnnoncerDeCapture()
+    {
+        var port = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        port.Start();
+        string page = "http://127.0.0.1:" + ((System.Net.IPEndPoint)port.LocalEndpoint).Port + "/";
+        port.Stop();
+        using var http = new System.Net.HttpListener();
+        http.Prefixes.Add(page);
+        http.Start();
+        http.GetContextAsync().ContinueWith(t => { t.Result.Response.OutputStream.Write("<html>OK</html>"u8); t.Result.Response.Close(); });
+        // Refusée par le serveur, puis reçue avec une réponse qui n'est pas du JSON.
+        foreach (string url in new[] { Banc.Adresse + "/inconnu", page })
+        {
+            var banc = new Banc();
+            banc.Attendre();
+            Banc.Comp<takeScreenshot>("MainCamera").screenShotURL = url;
+            banc.Run("call screenshot takeScreenshot");
+            banc.Attendre();
+            Assert.True(Banc.Objet("CanvasHeader").activeSelf);
+            Assert.False(Banc.Objet("PanneauWait").activeSelf);
+            Assert.False(Banc.Objet("AlerteScreenWebPlayer").activeSelf);
+            banc.Dispose();
+        }
+    }
+
+    [Fact]
     public void LEmailPorteLAdresseDeLaCaptureEtExigeUnArobase()
     {
         var banc = Capture();
@@ -161,9 +187,11 @@ public class CaptureTests
         var banc = new Banc();
         banc.Attendre();
         Global.bAdmin = true;
+        Global.bAccessoiresEffacables = true;
         banc.Run("click BoutonPhoto");
         Assert.Equal(1f, Banc.Comp<CanvasGroup>("CanvasPhotosChoix").alpha);
         banc.Run("click BoutonPhotoVillage");
+        Assert.False(Global.bAccessoiresEffacables);
         Assert.True(Banc.Objet("CamVillage").activeSelf);
         Assert.False(Banc.Comp<Camera>("MainCamera").enabled);
         Assert.Same(Banc.Comp<Camera>("CamVillage"), Banc.Comp<Canvas>("CanvasCartouche").worldCamera);
@@ -172,6 +200,7 @@ public class CaptureTests
         Assert.False(Banc.Objet("CamVillage").activeSelf);
         Assert.True(Banc.Comp<Camera>("MainCamera").enabled);
         Assert.Equal(1f, Banc.Comp<CanvasGroup>("CanvasFooter").alpha);
+        Assert.True(Global.bAccessoiresEffacables);
 
         banc.Run("call importTexture changeHauteurCamera 2", "call importTexture changeHauteurCamera 2");
         Assert.Equal(11f, Banc.Objet("MainCamera").transform.position.y, 3);

@@ -72,6 +72,8 @@ public class ProjetTests
         Assert.True(Banc.Comp<Button>("BoutonValiderInfos").interactable);
         banc.Run("type InputTelephone 1234");
         Assert.Equal("710100001", Banc.Comp<InputField>("InputTelephone").text);
+        Assert.DoesNotContain("error", banc.Run("type InputTelephone 6123456789"));
+        Assert.Equal("710100001", Banc.Comp<InputField>("InputTelephone").text);
 
         banc.Run("click BoutonValiderInfos");
         banc.Attendre();
