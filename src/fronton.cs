@@ -1425,7 +1425,7 @@ public class fronton : MonoBehaviour {
 		// Blocs coffres sur les grilles de 1m55
 		string grillePrecedente = "";
 		int nbGrillesRempliesPrec = 0;
-		// Box sensors go on 1m55 panels only, one per panel. i += 5 plus the loop's += 2 jumps
+		// Box sensors go on 1m55 panels only, one per panel. i += 4 plus the loop's += 2 jumps
 		// past the rest of the panel.
 		for ( int i = 2; i < tabAccessoiresCoffre.Length-1; i += 2 ) {
 			if ( tabConstruction[i] != null ) {
@@ -1466,7 +1466,7 @@ public class fronton : MonoBehaviour {
 							blocCapteurP.GetComponentInChildren<capteurAccessoire>().setMaterial( 1 );
 						}
 					}
-					i += 5;
+					i += 4;
 				}
 			}
 

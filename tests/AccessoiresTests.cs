@@ -66,6 +66,16 @@ public class AccessoiresTests
     }
 
     [Fact]
+    public void ChaqueGrille1m55DuFrontonAUnCapteurCoffreEnSonMilieu()
+    {
+        var banc = TerrainTests.Ouvrir();
+        // 15 m : grilles de 1m55 aux cases 10-14 et 44-48.
+        Assert.Equal(new[] { 12, 46 }, Banc.Objet("ConteneurCapteursCoffrePalissadeGauche")
+            .GetComponentsInChildren<capteurAccessoire>().Select(c => c.indiceBloc));
+        banc.Dispose();
+    }
+
+    [Fact]
     public void AvecLesInsertsA3mLePortailPrend3m()
     {
         var banc = TerrainTests.Ouvrir();
