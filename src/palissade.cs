@@ -1054,13 +1054,14 @@ public class palissade : MonoBehaviour {
                             premierPoteauTemp.bNearAccessoire = true;
                         }
 
-                        if (Global.hauteurCadresDefaut0 >= 3) {
+                        int hauteurCadres = ligneActu == 0 ? Global.hauteurCadresDefaut0 : Global.hauteurCadresDefaut1;
+                        if (hauteurCadres >= 3) {
                             objetInstancie.transform.GetChild(2).gameObject.SetActive(true);
                             hauteurAccessoire = 3;
                             if (premierPoteauTemp.taille > hauteurAccessoire) {
                                 premierPoteauTemp.bPoteauCoteAccessoire3m = true;
                             }
-                        } else if (Global.hauteurCadresDefaut0 == 2) {
+                        } else if (hauteurCadres == 2) {
                             premierPoteauTemp.bPoteauCoteAccessoire2m = true;
                         } else {
                             premierPoteauTemp.bPoteauCoteAccessoire1m = true;
@@ -1323,7 +1324,7 @@ public class palissade : MonoBehaviour {
                                 objetInstancie.GetComponent<poteau>().bNearAccessoire = true;
                             }
 
-                            if (itemPreci.Contains("accessoire") || itemPreci.Contains("Bresilien")) {
+                            if (itemPreci2.Contains("accessoire") || itemPreci2.Contains("Bresilien")) {
                                 if (hauteurAccessoire == 1) {
                                     objetInstancie.GetComponent<poteau>().bPoteauCoteAccessoire1m = true;
                                 } else if (hauteurAccessoire == 2) {
@@ -1527,7 +1528,7 @@ public class palissade : MonoBehaviour {
                 foreach (var cap in capteurs1m) {
                     // Sensors sit on post indices. For a 1 m slot, the sensors on each side are 2
                     // cells away. Each loop hides at most the expected count (2, 2, then 4) before
-                    // stopping. cptour carries over between the loops.
+                    // stopping.
                     if (cap.indiceBloc == p.indice + 2 || cap.indiceBloc == p.indice - 2) {
                         cptour++;
                         cap.gameObject.SetActive(false);
@@ -1539,6 +1540,7 @@ public class palissade : MonoBehaviour {
                 }
 
                 // Poteau 2m : Supprimer les capteurs à 4m
+                cptour = 0;
                 foreach (var cap in capteurs2m) {
                     if (cap.indiceBloc == p.indice + 4 || cap.indiceBloc == p.indice - 4) {
                         cptour++;
@@ -1551,6 +1553,7 @@ public class palissade : MonoBehaviour {
                 }
 
                 // Poteau 3m : Supprimer les capteurs à 6m ET les capteurs à 2m (retours)
+                cptour = 0;
                 foreach (var cap in capteurs3m) {
                     if (cap.indiceBloc == p.indice + 6 || cap.indiceBloc == p.indice - 6 ||
                         cap.indiceBloc == p.indice + 2 || cap.indiceBloc == p.indice - 2) {

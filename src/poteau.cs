@@ -562,8 +562,7 @@ public class poteau : MonoBehaviour
                 bc.size = new Vector3(0.5f,0.5f,6.1f);
                 bc.center = new Vector3(0,0,3.05f);
                 break;
-            // Any height outside 1 to 6 falls back to child 0. Child 5 is left in its current
-            // state in this case.
+            // Any height outside 1 to 6 falls back to child 0.
             default:
                 //Le poteau01 sera actif.
                 poteauActif = gameObject.transform.GetChild(0).gameObject;
@@ -574,10 +573,11 @@ public class poteau : MonoBehaviour
                 gameObject.transform.GetChild(2).gameObject.SetActive(false);
                 gameObject.transform.GetChild(3).gameObject.SetActive(false);
                 gameObject.transform.GetChild(4).gameObject.SetActive(false);
+                gameObject.transform.GetChild(5).gameObject.SetActive(false);
 
                 // Collider.
-                bc.size = new Vector3(0.5f,0.5f,6.1f);
-                bc.center = new Vector3(0,0,3.55f);
+                bc.size = new Vector3(0.5f,0.5f,1.1f);
+                bc.center = new Vector3(0,0,0.55f);
                 break;
         }
         }

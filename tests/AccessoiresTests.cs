@@ -18,6 +18,11 @@ public class AccessoiresTests
             .Select(p => p.indice).OrderBy(i => i).ToArray();
     }
 
+    static poteau Poteau(string ligne, int indice)
+    {
+        return Banc.Objet(ligne).GetComponentsInChildren<poteau>().Single(p => p.transform.parent.name == ligne && p.indice == indice);
+    }
+
     static int Capteur(string chemin) => Banc.Comp<capteurAccessoire>(chemin + "/0").indiceBloc;
 
     // Glisse l'icône sur le capteur et rend la position du capteur.
@@ -90,6 +95,35 @@ public class AccessoiresTests
         Assert.Contains(poteaux, p => Mathf.Abs(p - x - 3) < 0.01f);
         Assert.DoesNotContain(poteaux, p => p > x + 0.01f && p < x + 2.99f);
         Assert.NotNull(Banc.Objet("PalissadeHaut/grille1m(Clone)"));
+        banc.Dispose();
+    }
+
+    // Le poteau qui suit un but brésilien, ou un accessoire quand la ligne est reconstruite, en prend la hauteur.
+    [Fact]
+    public void LePoteauQuiSuitUnButOuUnAccessoireEnPrendLaHauteur()
+    {
+        var banc = TerrainTests.Ouvrir();
+        TerrainTests.Jouer(banc, "toggle TogglebbGauche2 on");
+        string[] cases = Banc.Comp<palissade>("PalissadeHaut").tabConstruction;
+        Assert.True(Poteau("PalissadeHaut", System.Array.FindLastIndex(cases, c => c != null && c.Contains("Bresilien")) + 1).bPoteauCoteAccessoire1m);
+
+        int portail = Poser(banc, "DragInsertAccessoirePortail", "Capteurs2mHaut/3");
+        TerrainTests.Jouer(banc, "call PalissadeHaut forcerMajLigne false");
+        Assert.True(Poteau("PalissadeHaut", portail + 4).bPoteauCoteAccessoire1m);
+        banc.Dispose();
+    }
+
+    // Un PMR de la ligne basse suit la hauteur des cadres de cette ligne, pas celle de la ligne haute.
+    [Fact]
+    public void LePMRDuBasSuitLaHauteurDesCadresDuBas()
+    {
+        var banc = TerrainTests.Ouvrir();
+        TerrainTests.Jouer(banc, "toggle ToggleHauteurGrilles11 on");
+        int pmr = Poser(banc, "DragInsertAccessoirePMR", "Capteurs2mBas/2");
+        TerrainTests.Jouer(banc, "call palissadeBas forcerMajLigne false");
+        poteau avant = Poteau("palissadeBas", pmr - 4);
+        Assert.True(avant.bPoteauCoteAccessoire2m);
+        Assert.False(avant.bPoteauCoteAccessoire1m);
         banc.Dispose();
     }
 
