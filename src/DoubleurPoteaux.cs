@@ -375,9 +375,9 @@ public class DoubleurPoteaux
             return false;
         }
 
-        // La distance maximale du segment est fixée par la taille minimale des poteaux doublables.
-        int minTaille = doublablePosts.Min(p => p.taille);
-        float maxDistance = GetMaxDistance(minTaille);
+        // La distance maximale du segment est la plus stricte des poteaux doublables.
+        int maxTaille = doublablePosts.Max(p => p.taille);
+        float maxDistance = doublablePosts.Min(p => GetMaxDistance(p.taille));
 
         // Calculer la distance max autorisée pour ce segment
         float segmentLength = end.GetPositionInMeters() - start.GetPositionInMeters();
@@ -395,7 +395,7 @@ public class DoubleurPoteaux
         if (debug)
         {
             Debug.Log($"  Analyse segment {start.GetPositionInMeters()}m → {end.GetPositionInMeters()}m");
-            Debug.Log($"    Poteaux doublables : {doublablePosts.Count}, maxHeight={minTaille}m, maxDist={maxDistance}m");
+            Debug.Log($"    Poteaux doublables : {doublablePosts.Count}, maxHeight={maxTaille}m, maxDist={maxDistance}m");
         }
 
         // Algorithme de doublement symétrique : choisir directement depuis doublablePosts
@@ -408,9 +408,12 @@ public class DoubleurPoteaux
             // Mode simple : vérifier chaque poteau
             float lastDoubledPos = start.GetPositionInMeters();
 
-            foreach (var p in doublablePosts.OrderBy(x => x.GetPositionInMeters()))
+            var sortedDoublables = doublablePosts.OrderBy(x => x.GetPositionInMeters()).ToList();
+            for (int i = 0; i < sortedDoublables.Count; i++)
             {
+                var p = sortedDoublables[i];
                 float posMeters = p.GetPositionInMeters();
+                float nextPos = i + 1 < sortedDoublables.Count ? sortedDoublables[i + 1].GetPositionInMeters() : end.GetPositionInMeters();
                 float gapFromLast = posMeters - lastDoubledPos;
                 float gapToEnd = end.GetPositionInMeters() - posMeters;
                 float maxAllowed = Mathf.Min(GetMaxDistance(p.taille), maxDistance);
@@ -420,9 +423,9 @@ public class DoubleurPoteaux
                     Debug.Log($"    Poteau à {posMeters}m (h={p.taille}m): gapFromLast={gapFromLast}m, gapToEnd={gapToEnd}m, max={maxAllowed}m");
                 }
 
-                // A post is doubled if either the gap behind it or the gap to the segment end goes
-                // over the limit. This is a greedy choice, not a minimal one.
-                if (gapFromLast + PositionTolerance > maxAllowed || gapToEnd + PositionTolerance > maxAllowed)
+                // A post is doubled only when the next candidate (or the segment end) would be too
+                // far from the last double: the greedy look-ahead gives the fewest doubles.
+                if (nextPos - lastDoubledPos > maxAllowed + PositionTolerance)
                 {
                     doubled.Add(p);
                     anyChanges = true;
@@ -854,7 +857,9 @@ public class DoubleurPoteaux
             if (candidate == null || candidate == rightPost || result.Contains(candidate)) continue;
 
             // La position cible doit respecter la contrainte de distance maximale.
-            float prevPos = pairIdx == 0 ? center : rightDoubled[pairIdx - 1].GetPositionInMeters();
+            // Paire centrale : le doublé précédent est celui du centre, sinon le doublé gauche le plus proche.
+            float prevPos = pairIdx > 0 ? rightDoubled[pairIdx - 1].GetPositionInMeters()
+                : doubled.Any(p => Mathf.Abs(p.GetPositionInMeters() - center) <= PositionTolerance) ? center : leftPost.GetPositionInMeters();
             float nextPos = pairIdx == rightDoubled.Count - 1 ? lastPos_ : rightDoubled[pairIdx + 1].GetPositionInMeters();
             float targetPosMeters = candidate.GetPositionInMeters();
             float maxDist = GetMaxDistance(candidate.taille);

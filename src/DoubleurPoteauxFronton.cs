@@ -178,10 +178,10 @@ public class DoubleurPoteauxFronton
                 // Palissade fronton : poteau angle dont la hauteur PB par défaut du côté dépasse la grille adjacente
                 // → réhaussement théorique, doublage requis
                 int palissadeRehaussTheoHeight = Mathf.Max(Global.hauteurPareBallonDefaut0, Global.hauteurPareBallonDefaut1);
-                // Side default taken by iDernierPremier: -1 uses default 1, 1 uses default 0, any
-                // other value the larger of the two.
-                if (cornerPost.iDernierPremier == -1) palissadeRehaussTheoHeight = Global.hauteurPareBallonDefaut1;
-                else if (cornerPost.iDernierPremier == 1) palissadeRehaussTheoHeight = Global.hauteurPareBallonDefaut0;
+                // Side default taken by iDernierPremier: -1 uses default 0 (left), 1 uses default 1
+                // (right), any other value the larger of the two.
+                if (cornerPost.iDernierPremier == -1) palissadeRehaussTheoHeight = Global.hauteurPareBallonDefaut0;
+                else if (cornerPost.iDernierPremier == 1) palissadeRehaussTheoHeight = Global.hauteurPareBallonDefaut1;
                 // The fallback raise is only tested when the main one fails, so a corner is raised
                 // at most once.
                 bool phase3RaiseTheo = !phase3Raise && (palissadeRehaussTheoHeight > adjacentMaxHeight);

@@ -79,4 +79,54 @@ public class RehausseurPoteauxTests
         Reglages(0, true, 0, 0, 2, 2);
         Assert.Equal(new[] { 113 }, Releves(Ligne(1, 113, 8), Mode.MaximumSymetrie));
     }
+
+    // DoubleurPoteaux et DoubleurPoteauxFronton : écart maximal entre doublés, coins du fronton.
+    static List<poteau> Poteaux(int taille, params float[] metres)
+    {
+        var poteaux = new List<poteau>();
+        foreach (float m in metres)
+        {
+            poteau p = new GameObject().AddComponent<poteau>();
+            p.indice = 1 + (int)(m * 4);
+            p.taille = taille;
+            poteaux.Add(p);
+        }
+        return poteaux;
+    }
+
+    static float[] Doubles(List<poteau> poteaux, DoubleurPoteaux.Mode mode)
+    {
+        return new DoubleurPoteaux().ComputeDoubledPosts(poteaux, null, false, mode).Select(p => p.GetPositionInMeters()).ToArray();
+    }
+
+    [Fact]
+    public void LesDoublesRespectentLEcartMaximalDeLaPlatine()
+    {
+        Engine.Clear();
+        Global.bPlatine = true;
+        // 20 m, un poteau par mètre, 4 m au plus en 2 m de haut : un doublé tous les 4 m suffit.
+        var ligne = Poteaux(2, Enumerable.Range(0, 21).Select(m => (float)m).ToArray());
+        Assert.Equal(new float[] { 0, 4, 8, 12, 16, 20 }, Doubles(ligne, DoubleurPoteaux.Mode.MinimumDoublages));
+        // Un poteau de 2 m parmi des 3 m : la limite de 2 m des 3 m l'emporte.
+        var mixte = Poteaux(3, 0, 1, 2, 3, 4, 5, 6);
+        mixte[1].taille = 2;
+        Assert.Equal(new float[] { 0, 2, 4, 6 }, Doubles(mixte, DoubleurPoteaux.Mode.MaximumSymetrie));
+        // Le miroir de 5 m (11 m) laisserait 6 m entre les doublés centraux : 9 m reste doublé.
+        Assert.Equal(new float[] { 0, 3, 5, 9, 13, 16 }, Doubles(Poteaux(2, 0, 3, 5, 9, 11, 13, 16), DoubleurPoteaux.Mode.MaximumSymetrie));
+    }
+
+    [Fact]
+    public void LeCoinGaucheDuFrontonSuitLePareBallonDeLaPalissadeGauche()
+    {
+        Engine.Clear();
+        Global.bPlatine = false;
+        Global.hauteurPareBallonDefaut0 = 4;
+        Global.hauteurPareBallonDefaut1 = 0;
+        var coins = Poteaux(2, 0, 2);
+        coins[0].iDernierPremier = -1;
+        coins[1].iDernierPremier = 1;
+        var (doubles, rehausses) = new DoubleurPoteauxFronton().ComputeFrontonPosts(coins, new List<grille>(), 0);
+        Assert.Equal(new[] { 1 }, rehausses.Select(p => p.indice));
+        Assert.Equal(new[] { 1 }, doubles.Select(p => p.indice));
+    }
 }
