@@ -2081,7 +2081,8 @@ public class palissade : MonoBehaviour {
         }
 
         //on recontruit la ligne a l'apres les tabBase
-        if (bReconstruitLigne == true) {
+        // (sauf si remplirIntervalles l'a remise à zéro : deux poteaux à 50 cm, la ligne reste vide)
+        if (bReconstruitLigne == true && tabBase[1] != null) {
             construireLigne();
         }
     }
@@ -2859,7 +2860,9 @@ public class palissade : MonoBehaviour {
 
     //ACTION 4 (suppression accessoire)
     public void suppressionAccessoire(string nomAccessoire, int position) {
-        string[] tabClone = tabAccessoiresConstruction;
+        string[] tabClone = (string[])tabAccessoiresConstruction.Clone();
+        string[] tabCloneAssisDebout = (string[])tabAccessoiresAssisDebout.Clone();
+        string[] tabCloneCoffre = (string[])tabAccessoiresCoffre.Clone();
         if (nomAccessoire.Contains("PMR")) {
             countNbPMR--;
             if (countNbPMR == 0) {
@@ -2917,6 +2920,33 @@ public class palissade : MonoBehaviour {
                 RazLigne(tabClone);
             } else {
                 RazLigne(tabAccessoiresConstruction);
+            }
+        }
+
+        creerBlocsCapteurs();
+        StartCoroutine(remettreAccessoires(nomAccessoire, position, tabClone, tabCloneAssisDebout, tabCloneCoffre));
+    }
+
+    // La ligne reconstruite a effacé tous les accessoires : les autres sont reposés depuis les clones,
+    // deux images plus tard, quand les objets de l'ancienne ligne sont bien détruits.
+    private IEnumerator remettreAccessoires(string nomAccessoire, int position, string[] tabClone,
+        string[] tabCloneAssisDebout, string[] tabCloneCoffre) {
+        yield return null;
+        yield return null;
+        for (int i = 1; i < tabClone.Length - 1; i++) {
+            if (tabClone[i] != null && tabClone[i].Contains("accessoire") && tabClone[i] != tabClone[i - 1]) {
+                int demiLargeur = int.Parse(Global.tailleObjets[tabClone[i]].ToString()) / 50;
+                if (tabClone[i] != nomAccessoire || position < i || position > i + 2 * demiLargeur - 2) {
+                    ajoutAccessoire(tabClone[i], i + demiLargeur - 1);
+                }
+            }
+        }
+
+        for (int i = 1; i < tabCloneAssisDebout.Length; i++) {
+            foreach (string nomSol in new[] { tabCloneAssisDebout[i], tabCloneCoffre[i] }) {
+                if (nomSol != null && (nomSol != nomAccessoire || i != position)) {
+                    ajoutAccessoire(nomSol, i);
+                }
             }
         }
 

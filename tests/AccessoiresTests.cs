@@ -159,6 +159,28 @@ public class AccessoiresTests
     }
 
     [Fact]
+    public void SupprimerUnAccessoireGardeLesAutresEnPlace()
+    {
+        var banc = TerrainTests.Ouvrir();
+        int portail = Poser(banc, "DragInsertAccessoirePortail", "Capteurs2mHaut/3");
+        float x = Banc.Objet("accessoirePortail2m(Clone)").transform.localPosition.x;
+        int autre = Poser(banc, "DragInsertAccessoirePortail", "Capteurs2mHaut/6");
+        int poubelle = Poser(banc, "DragInsertAccessoirePoubelle", "CapteursPoubelleHaut/0");
+        var avant = Banc.Objet("PalissadeHaut").GetComponentsInChildren<accessoires>().Where(a => a.indicePos != portail)
+            .ToDictionary(a => a.nomAccessoire + "@" + a.indicePos, a => a.transform.localPosition.x);
+        banc.Run("toggle ToggleAccessoiresEffacables on", "click PalissadeHaut/accessoirePortail2m(Clone)", "click BoutonConfirmerSuppression");
+        banc.Attendre();
+        var apres = Banc.Objet("PalissadeHaut").GetComponentsInChildren<accessoires>()
+            .ToDictionary(a => a.nomAccessoire + "@" + a.indicePos, a => a.transform.localPosition.x);
+        Assert.Equal(new[] { "accessoirePortail2m@" + autre, "accessoirePoubelle@" + poubelle }, apres.Keys.OrderBy(k => k));
+        Assert.All(avant, a => Assert.Equal(a.Value, apres[a.Key], 3));
+        Transform[] grilles = Banc.Objet("PalissadeHaut").transform.Cast<Transform>().Where(t => t.name == "grille2m(Clone)").ToArray();
+        Assert.Contains(grilles, t => Mathf.Abs(t.localPosition.x - x) < 0.01f);
+        Assert.DoesNotContain(grilles, t => Mathf.Abs(t.localPosition.x - avant["accessoirePortail2m@" + autre]) < 0.01f);
+        banc.Dispose();
+    }
+
+    [Fact]
     public void HorsDUnCapteurVisibleRienNEstPose()
     {
         var banc = TerrainTests.Ouvrir();

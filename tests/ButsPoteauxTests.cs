@@ -65,6 +65,18 @@ public class ButsPoteauxTests
     }
 
     [Fact]
+    public void UnButDe2mA50cmDUnPoteauVideLaLigneSansErreur()
+    {
+        var banc = Ouvrir();
+        // 12 m à angles droits, sans volley : le but de 2 m finit à 50 cm du poteau de la grille centrée.
+        Jouer(banc, "type inputlLongueurTerrain 12", "toggle ToggleDroit on", "toggle ToggleVolley off", "toggle TogglebbGauche2 on");
+        Assert.Empty(Objets("PalissadeHaut"));
+        Jouer(banc, "toggle TogglebbGauche1 on");
+        Assert.Contains("butBresilien1m", Objets("PalissadeHaut"));
+        banc.Dispose();
+    }
+
+    [Fact]
     public void UnPanierLateralAjouteSonPoteauALaHauteurChoisie()
     {
         var banc = Ouvrir();
