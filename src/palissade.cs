@@ -2928,10 +2928,9 @@ public class palissade : MonoBehaviour {
     }
 
     // La ligne reconstruite a effacé tous les accessoires : les autres sont reposés depuis les clones,
-    // deux images plus tard, quand les objets de l'ancienne ligne sont bien détruits.
+    // une image plus tard, quand les objets de l'ancienne ligne sont détruits.
     private IEnumerator remettreAccessoires(string nomAccessoire, int position, string[] tabClone,
         string[] tabCloneAssisDebout, string[] tabCloneCoffre) {
-        yield return null;
         yield return null;
         for (int i = 1; i < tabClone.Length - 1; i++) {
             if (tabClone[i] != null && tabClone[i].Contains("accessoire") && tabClone[i] != tabClone[i - 1]) {

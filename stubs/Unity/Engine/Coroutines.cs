@@ -142,7 +142,7 @@ namespace UnityEngine
                     if (stack.Count == 0) { Finish(); return; }
                     continue;
                 }
-                waitFrame = Time.frameCount;
+                waitFrame = Engine.stepping ? Time.frameCount : Time.frameCount + 1;
                 switch (top.Current)
                 {
                     case null:

@@ -15,6 +15,8 @@ namespace UnityEngine
         public static TextWriter Log = Console.Error;
 
         internal static bool loading;
+        // True during Step: an event the host runs between frames belongs to the next frame, as in Unity.
+        internal static bool stepping;
         internal static readonly List<GameObject> roots = new();
         internal static readonly List<GameObject> objects = new();
         internal static readonly List<Component> components = new();
@@ -48,6 +50,7 @@ namespace UnityEngine
         {
             Time.frameCount++;
             Time.timeAsDouble = Time.frameCount * (double)Time.deltaTime;
+            stepping = true;
             Input.BeginFrame();
 
             RunStarts();
@@ -76,6 +79,7 @@ namespace UnityEngine
             }
 
             Input.EndFrame();
+            stepping = false;
             bool network = false;
             foreach (var co in coroutines) if (co.WaitsForNetwork) { network = true; break; }
             if (network) Thread.Sleep(1);
