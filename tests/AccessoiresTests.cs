@@ -18,11 +18,6 @@ public class AccessoiresTests
             .Select(p => p.indice).OrderBy(i => i).ToArray();
     }
 
-    static poteau Poteau(string ligne, int indice)
-    {
-        return Banc.Objet(ligne).GetComponentsInChildren<poteau>().Single(p => p.transform.parent.name == ligne && p.indice == indice);
-    }
-
     static int Capteur(string chemin) => Banc.Comp<capteurAccessoire>(chemin + "/0").indiceBloc;
 
     // Glisse l'icône sur le capteur et rend la position du capteur.
@@ -105,11 +100,11 @@ public class AccessoiresTests
         var banc = TerrainTests.Ouvrir();
         TerrainTests.Jouer(banc, "toggle TogglebbGauche2 on");
         string[] cases = Banc.Comp<palissade>("PalissadeHaut").tabConstruction;
-        Assert.True(Poteau("PalissadeHaut", System.Array.FindLastIndex(cases, c => c != null && c.Contains("Bresilien")) + 1).bPoteauCoteAccessoire1m);
+        Assert.True(ButsPoteauxTests.Poteau("PalissadeHaut", System.Array.FindLastIndex(cases, c => c != null && c.Contains("Bresilien")) + 1).bPoteauCoteAccessoire1m);
 
         int portail = Poser(banc, "DragInsertAccessoirePortail", "Capteurs2mHaut/3");
         TerrainTests.Jouer(banc, "call PalissadeHaut forcerMajLigne false");
-        Assert.True(Poteau("PalissadeHaut", portail + 4).bPoteauCoteAccessoire1m);
+        Assert.True(ButsPoteauxTests.Poteau("PalissadeHaut", portail + 4).bPoteauCoteAccessoire1m);
         banc.Dispose();
     }
 
@@ -121,7 +116,7 @@ public class AccessoiresTests
         TerrainTests.Jouer(banc, "toggle ToggleHauteurGrilles11 on");
         int pmr = Poser(banc, "DragInsertAccessoirePMR", "Capteurs2mBas/2");
         TerrainTests.Jouer(banc, "call palissadeBas forcerMajLigne false");
-        poteau avant = Poteau("palissadeBas", pmr - 4);
+        poteau avant = ButsPoteauxTests.Poteau("palissadeBas", pmr - 4);
         Assert.True(avant.bPoteauCoteAccessoire2m);
         Assert.False(avant.bPoteauCoteAccessoire1m);
         banc.Dispose();

@@ -12,7 +12,7 @@ public class ButsPoteauxTests
         return Banc.Objet(ligne).GetComponentsInChildren<poteau>().Where(p => p.transform.parent.name == ligne).ToArray();
     }
 
-    static poteau Poteau(string ligne, int indice) => PoteauxDe(ligne).Single(p => p.indice == indice);
+    public static poteau Poteau(string ligne, int indice) => PoteauxDe(ligne).Single(p => p.indice == indice);
 
     static string[] Objets(string ligne)
     {
