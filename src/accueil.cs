@@ -115,10 +115,10 @@ public class accueil : MonoBehaviour
             texteVersion.text += " " + payloadArg;
 
             // Analyser et récupérer le paramètre 'payload'
-            string encyptedPayloaUrle = HttpUtility.ParseQueryString(new Uri(payloadArg).Query).Get("payload");
-            Debug.Log("Payload reçu: " + encyptedPayloaUrle);
-            texteVersion.text += " payload reçu "+encyptedPayloaUrle;
-            scriptpayload.DecryptPayload(encyptedPayloaUrle);
+            string encryptedPayload = HttpUtility.ParseQueryString(new Uri(payloadArg).Query).Get("payload");
+            Debug.Log("Payload reçu: " + encryptedPayload);
+            texteVersion.text += " payload reçu "+encryptedPayload;
+            scriptpayload.DecryptPayload(encryptedPayload);
         }
         catch (Exception ex)
         {
@@ -199,16 +199,16 @@ public class accueil : MonoBehaviour
     }
     private void tester1erCaracterePhone(string tel, bool bRappel)
     {
-        InputField imput = inputTelephone;
+        InputField champTel = inputTelephone;
         if (bRappel)
         {
-            imput = imputRappelTel;
+            champTel = imputRappelTel;
         }
         if(tel.Length < 2 && tel.Length > 0)
         {
             if (int.Parse(tel) == 0)
             {
-                imput.text = "";
+                champTel.text = "";
             }
         }
     }
@@ -480,42 +480,42 @@ public class accueil : MonoBehaviour
 
     public void rafficherGrillesPerso()
     {
-        foreach (int[] unecouleur in resultat)
+        foreach (int[] grillePerso in resultat)
         {
-            switch (unecouleur[1])
+            switch (grillePerso[1])
             {
                 case 0:
-                    palissadeHaut.rafficheGrillePerso(unecouleur);
+                    palissadeHaut.rafficheGrillePerso(grillePerso);
                     break;
                 case 1:
-                    palissadeBas.rafficheGrillePerso(unecouleur);
+                    palissadeBas.rafficheGrillePerso(grillePerso);
                     break;
                 case 2:
-                    frontonGauche.rafficheGrillePerso(unecouleur);
+                    frontonGauche.rafficheGrillePerso(grillePerso);
                     break;
                 case 3:
-                    frontonDroite.rafficheGrillePerso(unecouleur);
+                    frontonDroite.rafficheGrillePerso(grillePerso);
                     break;
             }
         }
     }
     public void rafficherPoteauxPerso()
     {
-        foreach (int[] unecouleur in resultat2)
+        foreach (int[] poteauPerso in resultat2)
         {
-            switch (unecouleur[2])
+            switch (poteauPerso[2])
             {
                 case 0:
-                    palissadeHaut.raffichePoteauPerso(unecouleur);
+                    palissadeHaut.raffichePoteauPerso(poteauPerso);
                     break;
                 case 1:
-                    palissadeBas.raffichePoteauPerso(unecouleur);
+                    palissadeBas.raffichePoteauPerso(poteauPerso);
                     break;
                 case 2:
-                    frontonGauche.raffichePoteauPerso(unecouleur);
+                    frontonGauche.raffichePoteauPerso(poteauPerso);
                     break;
                 case 3:
-                    frontonDroite.raffichePoteauPerso(unecouleur);
+                    frontonDroite.raffichePoteauPerso(poteauPerso);
                     break;
             }
         }
