@@ -76,12 +76,12 @@ public class savePHP : MonoBehaviour
     {
         string baseUrl = url2025 + "codes";
         string tel = "+" + GameObject.Find("InputRappelTelephoneInternational").GetComponent<InputField>().text + GameObject.Find("InputRappelTel").GetComponent<InputField>().text;
-        string ZC = GameObject.Find("InputRappelCP").GetComponent<InputField>().text;
+        string cp = GameObject.Find("InputRappelCP").GetComponent<InputField>().text;
 
         // On construit l’URL
         string urlEnvoyee = baseUrl +
             "?telephone=" + UnityWebRequest.EscapeURL(tel) +
-            "&cp=" + UnityWebRequest.EscapeURL(ZC);
+            "&cp=" + UnityWebRequest.EscapeURL(cp);
 
         // Lancer la coroutine GET
         StartCoroutine(GetData2025(urlEnvoyee));
@@ -123,13 +123,13 @@ public class savePHP : MonoBehaviour
             accueil.international = "+" + accueil.international;
         }
         string tel = accueil.international + accueil.telephone.ToString();
-        string ZC =accueil.CodePostal;
+        string cp =accueil.CodePostal;
         string ville = accueil.ville;
 
         // On construit l’URL
         string urlEnvoyee = baseUrl +
             "?telephone=" + UnityWebRequest.EscapeURL(tel) +
-            "&cp=" + UnityWebRequest.EscapeURL(ZC)+
+            "&cp=" + UnityWebRequest.EscapeURL(cp)+
             "&ville=" + UnityWebRequest.EscapeURL(ville);
         btnRenvoiCode.SetActive(false);
         // Lancer la coroutine GET
@@ -380,7 +380,7 @@ public class savePHP : MonoBehaviour
     {
 
 
-        List<SaveDataPoteaux> begins = new List<SaveDataPoteaux>();
+        List<SaveDataPoteaux> poteaux = new List<SaveDataPoteaux>();
         foreach (poteau leScript in GameObject.FindObjectsByType<poteau>(FindObjectsInactive.Exclude, FindObjectsSortMode.None))
         {
             if (leScript.bPersonnalise)
@@ -391,7 +391,7 @@ public class savePHP : MonoBehaviour
                 newPoteau.taille = leScript.taille;
                 newPoteau.indice = leScript.indice;
                 newPoteau.bPareBallon = leScript.bPareBallon ? 1 : 0;
-                begins.Add(newPoteau);
+                poteaux.Add(newPoteau);
             }
         }
 
@@ -399,7 +399,7 @@ public class savePHP : MonoBehaviour
         string jsoNafaire = JsonUtility.ToJson(new SavePoteauxDto
         {
             id_projet = accueil.id_projet,
-            poteaux = begins
+            poteaux = poteaux
         });
 
 
@@ -599,55 +599,55 @@ public class savePHP : MonoBehaviour
 
     }
 
-    private void parcourFronton(fronton pal)
+    private void parcourFronton(fronton leFronton)
     {
-        for (int i = 0; i < (pal.tabAccessoiresVelo.Length - 1); i++)
+        for (int i = 0; i < (leFronton.tabAccessoiresVelo.Length - 1); i++)
         {
-            if (pal.tabAccessoiresVelo[i] != null && pal.tabAccessoiresVelo[i] != "" && pal.tabAccessoiresVelo[i].Contains("accessoire"))
+            if (leFronton.tabAccessoiresVelo[i] != null && leFronton.tabAccessoiresVelo[i] != "" && leFronton.tabAccessoiresVelo[i].Contains("accessoire"))
             {
                 int niveau = 2;
-                if (pal == this.frontonDroite)
+                if (leFronton == this.frontonDroite)
                 {
                     niveau = 3;
                 }
-                int taille = int.Parse(Global.tailleObjets[pal.tabAccessoiresVelo[i]].ToString());
+                int taille = int.Parse(Global.tailleObjets[leFronton.tabAccessoiresVelo[i]].ToString());
                 SaveDataAccessoires accessoireBig = new SaveDataAccessoires();
-                accessoireBig.name = pal.tabAccessoiresVelo[i];
+                accessoireBig.name = leFronton.tabAccessoiresVelo[i];
                 accessoireBig.position = i;
                 accessoireBig.palissade = niveau;
                 this.resultDataAccessoires.Add(accessoireBig);
             }
         }
-        for (int i = 0; i < (pal.tabAccessoiresPoubelle.Length - 1); i++)
+        for (int i = 0; i < (leFronton.tabAccessoiresPoubelle.Length - 1); i++)
         {
-            if (pal.tabAccessoiresPoubelle[i] != null && pal.tabAccessoiresPoubelle[i] != "" && pal.tabAccessoiresPoubelle[i].Contains("accessoire"))
+            if (leFronton.tabAccessoiresPoubelle[i] != null && leFronton.tabAccessoiresPoubelle[i] != "" && leFronton.tabAccessoiresPoubelle[i].Contains("accessoire"))
             {
                 int niveau = 2;
-                if (pal == this.frontonDroite)
+                if (leFronton == this.frontonDroite)
                 {
                     niveau = 3;
                 }
-                int taille = int.Parse(Global.tailleObjets[pal.tabAccessoiresPoubelle[i]].ToString());
+                int taille = int.Parse(Global.tailleObjets[leFronton.tabAccessoiresPoubelle[i]].ToString());
                 SaveDataAccessoires accessoireBig = new SaveDataAccessoires();
-                accessoireBig.name = pal.tabAccessoiresPoubelle[i];
+                accessoireBig.name = leFronton.tabAccessoiresPoubelle[i];
                 accessoireBig.position = i;
                 accessoireBig.palissade = niveau;
                 this.resultDataAccessoires.Add(accessoireBig);
             }
         }
 
-        for (int i = 0; i < (pal.tabAccessoiresCoffre.Length - 1); i++)
+        for (int i = 0; i < (leFronton.tabAccessoiresCoffre.Length - 1); i++)
         {
-            if (pal.tabAccessoiresCoffre[i] != null && pal.tabAccessoiresCoffre[i] != "" && pal.tabAccessoiresCoffre[i].Contains("accessoire"))
+            if (leFronton.tabAccessoiresCoffre[i] != null && leFronton.tabAccessoiresCoffre[i] != "" && leFronton.tabAccessoiresCoffre[i].Contains("accessoire"))
             {
                 int niveau = 2;
-                if (pal == this.frontonDroite)
+                if (leFronton == this.frontonDroite)
                 {
                     niveau = 3;
                 }
-                int taille = int.Parse(Global.tailleObjets[pal.tabAccessoiresCoffre[i]].ToString());
+                int taille = int.Parse(Global.tailleObjets[leFronton.tabAccessoiresCoffre[i]].ToString());
                 SaveDataAccessoires accessoireBig = new SaveDataAccessoires();
-                accessoireBig.name = pal.tabAccessoiresCoffre[i];
+                accessoireBig.name = leFronton.tabAccessoiresCoffre[i];
                 accessoireBig.position = i;
                 accessoireBig.palissade = niveau;
                 this.resultDataAccessoires.Add(accessoireBig);
@@ -1005,9 +1005,9 @@ public class savePHP : MonoBehaviour
                         string dateVariante = System.DateTime.Now.ToString("dd/MM/yyyy");
                         accueil.tabIdVariantes.Add(accueil.id_projet);
                         accueil.tabDatesVariantes.Add(dateVariante);
-                        int ref2 = dropVariantes.options.Count;
+                        int numeroVariante = dropVariantes.options.Count;
                         dropOptions = new List<string>();
-                        dropOptions.Add("Variante " + ref2.ToString() + " créée à l'instant");
+                        dropOptions.Add("Variante " + numeroVariante.ToString() + " créée à l'instant");
                         dropVariantes.AddOptions(dropOptions);
                         dropVariantes.onValueChanged = new Dropdown.DropdownEvent();
                         dropVariantes.value = dropVariantes.options.Count - 1;
