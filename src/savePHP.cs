@@ -98,7 +98,7 @@ public class savePHP : MonoBehaviour
             {
                 accueil.international = "+" + accueil.international;
             }
-            string jsoNafaire = JsonUtility.ToJson(new SaveDataProjet
+            string jsonAEnvoyer = JsonUtility.ToJson(new SaveDataProjet
             {
                 cp = accueil.CodePostal,
                 ville = accueil.ville,
@@ -108,8 +108,8 @@ public class savePHP : MonoBehaviour
                 bAdmin = Global.bAdmin ? 1 : 0
             });
 
-            Debug.Log(jsoNafaire);
-            byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(jsoNafaire);
+            Debug.Log(jsonAEnvoyer);
+            byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(jsonAEnvoyer);
             StartCoroutine(PostDataNouveau2025(urlEnvoyee, bodyRaw));
 
         }
@@ -164,15 +164,15 @@ public class savePHP : MonoBehaviour
         piste.bRemplirPiste = Global.bRemplirPiste ? 1 : 0;
 
         string urlEnvoyee = url2025 + "project/track/save";
-        string jsoNafaire = JsonUtility.ToJson(new SaveTrackDto
+        string jsonAEnvoyer = JsonUtility.ToJson(new SaveTrackDto
         {
             id_projet = accueil.id_projet,
             piste = piste
         });
 
 
-        Debug.Log(jsoNafaire);
-        byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(jsoNafaire);
+        Debug.Log(jsonAEnvoyer);
+        byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(jsonAEnvoyer);
         StartCoroutine(PostData(urlEnvoyee, bodyRaw));
 
     }
@@ -259,7 +259,7 @@ public class savePHP : MonoBehaviour
 
 
         string urlEnvoyee = url2025 + "project/globals/save";
-        string jsoNafaire = JsonUtility.ToJson(new SaveGlobalsDto
+        string jsonAEnvoyer = JsonUtility.ToJson(new SaveGlobalsDto
         {
             id_projet = accueil.id_projet,
             globales = globales
@@ -267,8 +267,8 @@ public class savePHP : MonoBehaviour
 
 
 
-        Debug.Log(jsoNafaire);
-        byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(jsoNafaire);
+        Debug.Log(jsonAEnvoyer);
+        byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(jsonAEnvoyer);
         StartCoroutine(PostData(urlEnvoyee, bodyRaw));
     }
 
@@ -301,7 +301,7 @@ public class savePHP : MonoBehaviour
 
 
         string urlEnvoyee = url2025 + "project/colors/save";
-        string jsoNafaire = JsonUtility.ToJson(new SaveCouleursDto
+        string jsonAEnvoyer = JsonUtility.ToJson(new SaveCouleursDto
         {
             id_projet = accueil.id_projet,
             couleurs = couleurs
@@ -309,8 +309,8 @@ public class savePHP : MonoBehaviour
 
 
 
-        Debug.Log(jsoNafaire);
-        byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(jsoNafaire);
+        Debug.Log(jsonAEnvoyer);
+        byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(jsonAEnvoyer);
         StartCoroutine(PostData(urlEnvoyee, bodyRaw));
     }
 
@@ -354,7 +354,7 @@ public class savePHP : MonoBehaviour
         }
 
         string urlEnvoyee = url2025 + "project/grids/save";
-        string jsoNafaire = JsonUtility.ToJson(new SaveGrillesDto
+        string jsonAEnvoyer = JsonUtility.ToJson(new SaveGrillesDto
         {
             id_projet = accueil.id_projet,
             grilles = grilles
@@ -362,8 +362,8 @@ public class savePHP : MonoBehaviour
 
 
 
-        Debug.Log(jsoNafaire);
-        byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(jsoNafaire);
+        Debug.Log(jsonAEnvoyer);
+        byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(jsonAEnvoyer);
         StartCoroutine(PostData(urlEnvoyee, bodyRaw));
 
     }
@@ -396,7 +396,7 @@ public class savePHP : MonoBehaviour
         }
 
         string urlEnvoyee = url2025 + "project/posts/save";
-        string jsoNafaire = JsonUtility.ToJson(new SavePoteauxDto
+        string jsonAEnvoyer = JsonUtility.ToJson(new SavePoteauxDto
         {
             id_projet = accueil.id_projet,
             poteaux = poteaux
@@ -404,8 +404,8 @@ public class savePHP : MonoBehaviour
 
 
 
-        Debug.Log(jsoNafaire);
-        byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(jsoNafaire);
+        Debug.Log(jsonAEnvoyer);
+        byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(jsonAEnvoyer);
         StartCoroutine(PostData(urlEnvoyee, bodyRaw));
     }
 
@@ -429,15 +429,15 @@ public class savePHP : MonoBehaviour
 
         if (resultDataAccessoires.Count>0 ){
             string urlEnvoyee = url2025 + "project/accessories/save";
-            string jsoNafaire = JsonUtility.ToJson(
+            string jsonAEnvoyer = JsonUtility.ToJson(
             new SaveAccessoiresDto
             {
                 id_projet = accueil.id_projet,
                 accessoires = resultDataAccessoires
             });
 
-            Debug.Log(jsoNafaire);
-            byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(jsoNafaire);
+            Debug.Log(jsonAEnvoyer);
+            byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(jsonAEnvoyer);
             StartCoroutine(PostData(urlEnvoyee, bodyRaw));
         }
     }
@@ -1976,7 +1976,7 @@ public class savePHP : MonoBehaviour
         {
             string urlEnvoyee = url2025 + "send-image-email";
 
-            string jsoNafaire = JsonUtility.ToJson(new SendEmailStructure
+            string jsonAEnvoyer = JsonUtility.ToJson(new SendEmailStructure
             {
                 email = inputScreenEmail.text,
                 imgURL = lastScreenshotURL,
@@ -1985,8 +1985,8 @@ public class savePHP : MonoBehaviour
                 bSociete = accueil.bSociete
             });
 
-            Debug.Log(jsoNafaire);
-            byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(jsoNafaire);
+            Debug.Log(jsonAEnvoyer);
+            byte[] bodyRaw = System.Text.Encoding.UTF8.GetBytes(jsonAEnvoyer);
             paneauMercidePatienter.SetActive(true);
             StartCoroutine(PostDataEmail2025(urlEnvoyee, bodyRaw));
         }
