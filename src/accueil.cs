@@ -72,9 +72,9 @@ public class accueil : MonoBehaviour
     public Scrollbar scrollWait;
 
     // Pour les arrays de matériaux au chargement
-    public ArrayList resultat = new ArrayList();
-    public ArrayList resultat2 = new ArrayList();
-    public ArrayList resultat3 = new ArrayList();
+    public ArrayList grillesPerso = new ArrayList();
+    public ArrayList poteauxPerso = new ArrayList();
+    public ArrayList accessoiresCharges = new ArrayList();
     public string version;
     public Text texteVersion;
     private static bool _urlAlreadyProcessed = false;
@@ -480,7 +480,7 @@ public class accueil : MonoBehaviour
 
     public void rafficherGrillesPerso()
     {
-        foreach (int[] grillePerso in resultat)
+        foreach (int[] grillePerso in grillesPerso)
         {
             switch (grillePerso[1])
             {
@@ -501,7 +501,7 @@ public class accueil : MonoBehaviour
     }
     public void rafficherPoteauxPerso()
     {
-        foreach (int[] poteauPerso in resultat2)
+        foreach (int[] poteauPerso in poteauxPerso)
         {
             switch (poteauPerso[2])
             {
@@ -530,7 +530,7 @@ public class accueil : MonoBehaviour
     public void rafficherAccessoiresPalissade()
     {
         ArrayList aSupprimer = new ArrayList();
-        foreach (string[] unaccessoire in resultat3)
+        foreach (string[] unaccessoire in accessoiresCharges)
         {
             switch (unaccessoire[2])
             {
@@ -545,7 +545,7 @@ public class accueil : MonoBehaviour
             }
         }
 
-        foreach (string[] unaccessoire in resultat3)
+        foreach (string[] unaccessoire in accessoiresCharges)
         {
             switch (unaccessoire[2])
             {
@@ -561,7 +561,7 @@ public class accueil : MonoBehaviour
         }
         foreach (string[] unaccessoire in aSupprimer)
         {
-            resultat3.Remove(unaccessoire);
+            accessoiresCharges.Remove(unaccessoire);
         }
     }
 }

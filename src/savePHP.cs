@@ -1825,14 +1825,14 @@ public class savePHP : MonoBehaviour
                     string result = webRequest.downloadHandler.text;
                     GrillesStructure response;
                     response = JsonUtility.FromJson<GrillesStructure>(result);
-                    scriptAccueil.resultat.Clear();
+                    scriptAccueil.grillesPerso.Clear();
                     int tailleResponse = response.result.Count;
 
                     for (int i = 0; i < tailleResponse; i++)
                     {
 
                         int[] arrEntry = new[] { response.result[i].perso > 0 ? response.result[i].perso : 0, response.result[i].palissadeFronton, response.result[i].taille, response.result[i].niveau, response.result[i].indice, response.result[i].bPareFiletSet ? 1 :0 };
-                        scriptAccueil.resultat.Add(arrEntry);
+                        scriptAccueil.grillesPerso.Add(arrEntry);
 
                     }
                     break;
@@ -1863,14 +1863,14 @@ public class savePHP : MonoBehaviour
                     string result = webRequest.downloadHandler.text;
                     PoteauxStructure response;
                     response = JsonUtility.FromJson<PoteauxStructure>(result);
-                    scriptAccueil.resultat2.Clear();
+                    scriptAccueil.poteauxPerso.Clear();
                     int tailleResponse = response.result.Count;
 
                     for (int i = 0; i < tailleResponse; i++)
                     {
 
                         int[] arrEntry = new[] { response.result[i].bDouble ? 1 : 0, response.result[i].indice, response.result[i].palissadeFronton, response.result[i].bPareBallon ? 1 : 0};
-                        scriptAccueil.resultat2.Add(arrEntry);
+                        scriptAccueil.poteauxPerso.Add(arrEntry);
                     }
                     break;
             }
@@ -1900,14 +1900,14 @@ public class savePHP : MonoBehaviour
                     string result = webRequest.downloadHandler.text;
                     AccessoiresStructure response;
                     response = JsonUtility.FromJson<AccessoiresStructure>(result);
-                    scriptAccueil.resultat3.Clear();
+                    scriptAccueil.accessoiresCharges.Clear();
                     int tailleResponse = response.result.Count;
 
                     for (int i = 0; i < tailleResponse; i++)
                     {
 
                         string[] arrEntry = new[] { response.result[i].name, response.result[i].position.ToString(), response.result[i].palissade.ToString() };
-                        scriptAccueil.resultat3.Add(arrEntry);
+                        scriptAccueil.accessoiresCharges.Add(arrEntry);
                     }
                     StartCoroutine(attendreEtLancer());
                     break;
