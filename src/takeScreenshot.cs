@@ -1,16 +1,8 @@
 using System;
 using System.Collections;            
 using System.IO;                     
-using System.Collections.Generic;
-using System.Net;
-using TMPro;
-using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.Networking;
-using UnityEngine.Events;
-using UnityEngine.Scripting;
-using UnityEngine.UI;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Captures the scene to PNG; admins write to disk, everyone else uploads. The two public entry
