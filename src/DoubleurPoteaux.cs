@@ -68,7 +68,7 @@ public class DoubleurPoteaux
         var poteauxRehaussesSafe = new HashSet<poteau>(poteauxRehausses ?? Enumerable.Empty<poteau>());
 
         // ÉTAPE 1: Traiter les poteaux d'angle/extrémités d'abord (priorité sécurité)
-        var doubledAnglePosts = new HashSet<poteau>();
+        var doubledPosts = new HashSet<poteau>();
 
         // Identifier les poteaux aux extrémités (début et fin de la palissade)
         foreach (var p in sortedPosts)
@@ -80,7 +80,7 @@ public class DoubleurPoteaux
             {
                 if (ShouldDoubleAnglePost(p))
                 {
-                    doubledAnglePosts.Add(p);
+                    doubledPosts.Add(p);
                     if (debug)
                     {
                         Debug.Log($"  → Poteau angle à {p.GetPositionInMeters()}m, indice {p.indice} - {p.palissadeFronton} : DOUBLÉ (pas d'entretoise)");
@@ -99,7 +99,7 @@ public class DoubleurPoteaux
 
         if (debug)
         {
-            Debug.Log($"Après étape 1 (pare-ballon) : {doubledAnglePosts.Count} poteaux doublés");
+            Debug.Log($"Après étape 1 (pare-ballon) : {doubledPosts.Count} poteaux doublés");
         }
 
         // Pré-identifier les poteaux d'angle simples (exclus du remplissage des gaps)
@@ -112,12 +112,12 @@ public class DoubleurPoteaux
 
             // A simple end post is left to the spacer instead of being doubled. It is excluded
             // here so that gap filling does not add it back.
-            if (!doubledAnglePosts.Contains(firstPost) && !ShouldDoubleAnglePost(firstPost))
+            if (!doubledPosts.Contains(firstPost) && !ShouldDoubleAnglePost(firstPost))
             {
                 excludedPosts.Add(firstPost);
             }
 
-            if (!doubledAnglePosts.Contains(lastPost) && !ShouldDoubleAnglePost(lastPost))
+            if (!doubledPosts.Contains(lastPost) && !ShouldDoubleAnglePost(lastPost))
             {
                 excludedPosts.Add(lastPost);
             }
@@ -135,11 +135,11 @@ public class DoubleurPoteaux
             // posts are seeded only when CanBeDoubled allows it.
             if (p.bBasket)
             {
-                doubledAnglePosts.Add(p);
+                doubledPosts.Add(p);
             }
             if (p.bVolley && CanBeDoubled(p))
             {
-                doubledAnglePosts.Add(p);
+                doubledPosts.Add(p);
             }
         }
 
@@ -148,14 +148,14 @@ public class DoubleurPoteaux
         DetectGrilleCentree(sortedPosts, debug);
 
         // ÉTAPE 4: Remplir les gaps (gestion des grands espacements)
-        doubledAnglePosts = FillGapsWithDoubles(sortedPosts, doubledAnglePosts, excludedPosts, mode, debug);
+        doubledPosts = FillGapsWithDoubles(sortedPosts, doubledPosts, excludedPosts, mode, debug);
 
         // ÉTAPE 4b: Symétrie centrale — appliquée après FillGapsWithDoubles, car
         // la première passe peut placer des poteaux non-symétriques nécessaires
         // pour respecter les contraintes de gap.
         if (mode == Mode.MaximumSymetrie)
         {
-            doubledAnglePosts = ApplyCentralSymmetry(sortedPosts, doubledAnglePosts, debug);
+            doubledPosts = ApplyCentralSymmetry(sortedPosts, doubledPosts, debug);
         }
 
         // Nettoyage de la détection grille centrée.
@@ -164,7 +164,7 @@ public class DoubleurPoteaux
 
         if (debug)
         {
-            Debug.Log($"Après étape 2 (gaps) : {doubledAnglePosts.Count} poteaux doublés");
+            Debug.Log($"Après étape 2 (gaps) : {doubledPosts.Count} poteaux doublés");
         }
 
         // ÉTAPE 5: Traiter les poteaux réhaussés (safety)
@@ -174,9 +174,9 @@ public class DoubleurPoteaux
             {
                 // Raised posts are checked last, so they are added on top of the gap result and
                 // are never moved by the symmetry pass.
-                if (p.iDoublable != -1 && !doubledAnglePosts.Contains(p) && CanBeDoubled(p) && MeetsDoublageThreshold(p))
+                if (p.iDoublable != -1 && !doubledPosts.Contains(p) && CanBeDoubled(p) && MeetsDoublageThreshold(p))
                 {
-                    doubledAnglePosts.Add(p);
+                    doubledPosts.Add(p);
                     if (debug)
                     {
                         Debug.Log($"  → Poteau réhaussé à {p.GetPositionInMeters()}m (taille={p.taille}m) : DOUBLÉ (étape 3, {(Global.bPlatine ? "platine ≥2m" : "scellement ≥3m")})");
@@ -187,11 +187,11 @@ public class DoubleurPoteaux
 
         if (debug)
         {
-            Debug.Log($"Après étape 3 (réhaussés forcés) : {doubledAnglePosts.Count} poteaux doublés");
+            Debug.Log($"Après étape 3 (réhaussés forcés) : {doubledPosts.Count} poteaux doublés");
         }
 
         // The output is always sorted by position in metres, whatever order the hash set holds.
-        return doubledAnglePosts.OrderBy(p => p.GetPositionInMeters()).ToList();
+        return doubledPosts.OrderBy(p => p.GetPositionInMeters()).ToList();
     }
 
     /// <summary>
