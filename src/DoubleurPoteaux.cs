@@ -804,8 +804,8 @@ public class DoubleurPoteaux
         }
 
         float firstPos = sortedPosts[0].GetPositionInMeters();
-        float lastPos_ = sortedPosts[sortedPosts.Count - 1].GetPositionInMeters();
-        float center = (firstPos + lastPos_) / 2f;
+        float lastPos = sortedPosts[sortedPosts.Count - 1].GetPositionInMeters();
+        float center = (firstPos + lastPos) / 2f;
 
         // Positions doublées non centrales, triées par distance au centre
         var leftDoubled = doubled
@@ -860,7 +860,7 @@ public class DoubleurPoteaux
             // Paire centrale : le doublé précédent est celui du centre, sinon le doublé gauche le plus proche.
             float prevPos = pairIdx > 0 ? rightDoubled[pairIdx - 1].GetPositionInMeters()
                 : doubled.Any(p => Mathf.Abs(p.GetPositionInMeters() - center) <= PositionTolerance) ? center : leftPost.GetPositionInMeters();
-            float nextPos = pairIdx == rightDoubled.Count - 1 ? lastPos_ : rightDoubled[pairIdx + 1].GetPositionInMeters();
+            float nextPos = pairIdx == rightDoubled.Count - 1 ? lastPos : rightDoubled[pairIdx + 1].GetPositionInMeters();
             float targetPosMeters = candidate.GetPositionInMeters();
             float maxDist = GetMaxDistance(candidate.taille);
             if (targetPosMeters - prevPos > maxDist + PositionTolerance) continue;
