@@ -1100,20 +1100,20 @@ public class DoubleurPoteauxFronton
                 
                 // Réhaussés voisins (plus proches en position)
                 float mPos = mirrorCandidate.GetPositionInMeters();
-                // Despite the name, this is the position of the closest raised post on the left of
+                // This is the position of the closest raised post on the left of
                 // the mirror candidate, falling back to the first post when there is none.
-                float nearestRight = rehausses.Where(x => x.GetPositionInMeters() < mPos - PositionTolerance)
+                float nearestLeft = rehausses.Where(x => x.GetPositionInMeters() < mPos - PositionTolerance)
                     .Select(x => x.GetPositionInMeters())
                     .DefaultIfEmpty(leftBound)
                     .Max();
                 // Closest raised post on the right of the mirror candidate, falling back to the
                 // last post; together with the previous value it gives the raised-free span the
                 // mirror would split.
-                float nearestRightAhead = rehausses.Where(x => x.GetPositionInMeters() > mPos + PositionTolerance)
+                float nearestRight = rehausses.Where(x => x.GetPositionInMeters() > mPos + PositionTolerance)
                     .Select(x => x.GetPositionInMeters())
                     .DefaultIfEmpty(rightBound)
                     .Min();
-                float gap = nearestRightAhead - nearestRight;
+                float gap = nearestRight - nearestLeft;
                 
                 // Ajouter SEULEMENT si espace > 6.21m
                 if (gap <= 6.21f)
