@@ -1145,22 +1145,22 @@ public class DoubleurPoteauxFronton
         List<poteau> sortedPosts,
         List<poteau> candidatePosts,
         HashSet<poteau> doubles,
-        HashSet<poteau> nearButAnchors,
+        HashSet<poteau> butAnchors,
         bool debug)
     {
         // Mirroring needs a left and a right goal anchor; with fewer than two goal posts nothing
         // changes.
-        if (nearButAnchors == null || nearButAnchors.Count < 2) return doubles;
+        if (butAnchors == null || butAnchors.Count < 2) return doubles;
         
         // Bornes = positions min et max des ancres
-        float leftNearButPos = nearButAnchors.Min(p => p.GetPositionInMeters());
-        float rightNearButPos = nearButAnchors.Max(p => p.GetPositionInMeters());
+        float leftButPos = butAnchors.Min(p => p.GetPositionInMeters());
+        float rightButPos = butAnchors.Max(p => p.GetPositionInMeters());
         
         var bordLeft = candidatePosts
-            .Where(p => p.GetPositionInMeters() < leftNearButPos - PositionTolerance && CanBeDoubled(p))
+            .Where(p => p.GetPositionInMeters() < leftButPos - PositionTolerance && CanBeDoubled(p))
             .OrderBy(p => p.GetPositionInMeters()).ToList();
         var bordRight = candidatePosts
-            .Where(p => p.GetPositionInMeters() > rightNearButPos + PositionTolerance && CanBeDoubled(p))
+            .Where(p => p.GetPositionInMeters() > rightButPos + PositionTolerance && CanBeDoubled(p))
             .OrderBy(p => p.GetPositionInMeters()).ToList();
         // Symmetry needs doublable posts beyond both outer goals.
         if (bordLeft.Count == 0 || bordRight.Count == 0) return doubles;
@@ -1179,13 +1179,13 @@ public class DoubleurPoteauxFronton
         {
             // Doublages à gauche: miroiter vers la droite
             sourceBord = currentLeftBord; targetBord = bordRight; stale = currentRightBord;
-            sourceAnchor = leftNearButPos; targetAnchor = rightNearButPos; direction = +1f;
+            sourceAnchor = leftButPos; targetAnchor = rightButPos; direction = +1f;
         }
         else if (currentRightBord.Count > 0)
         {
             // Seuls des doublages à droite: miroiter vers la gauche
             sourceBord = currentRightBord; targetBord = bordLeft; stale = currentLeftBord;
-            sourceAnchor = rightNearButPos; targetAnchor = leftNearButPos; direction = -1f;
+            sourceAnchor = rightButPos; targetAnchor = leftButPos; direction = -1f;
         }
         else return doubles;
         
