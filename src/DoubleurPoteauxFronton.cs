@@ -983,9 +983,9 @@ public class DoubleurPoteauxFronton
     private bool HasEntretoisePerp(poteau anglePost)
     {
         // Déterminer les hauteurs PB et cadres du côté de l'angle
-        int sideVar = (anglePost.iDernierPremier == -1) ? 0 : 1; // 0=gauche (POG), 1=droite (POD)
-        int hauteurPB = GetHauteurPBForSide(sideVar);
-        int hauteurCadres = (sideVar == 0) ? Global.hauteurCadresDefaut0 : Global.hauteurCadresDefaut1;
+        int side = (anglePost.iDernierPremier == -1) ? 0 : 1; // 0=gauche (POG), 1=droite (POD)
+        int hauteurPB = GetHauteurPBForSide(side);
+        int hauteurCadres = (side == 0) ? Global.hauteurCadresDefaut0 : Global.hauteurCadresDefaut1;
         
         // Entretoise visible si: global flag = ON ET côté PB > cadres
         return Global.bEntretoiseVisible && (hauteurPB > hauteurCadres);
