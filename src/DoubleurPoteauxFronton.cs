@@ -704,10 +704,9 @@ public class DoubleurPoteauxFronton
                 
                 if (candidatesLeft.Count > 0)
                 {
-                    float leftFrontonEdge = frontonLeftBound;
                     // The edge reference sits 0.25m before the left bound, like the stake
                     // positions used for raised posts.
-                    float effectiveLeftAnchor = leftFrontonEdge - 0.25f;
+                    float effectiveLeftAnchor = frontonLeftBound - 0.25f;
                     float gapLeftEdge = firstDoubled.GetPositionInMeters() - effectiveLeftAnchor;
                     float maxDistEdge = GetMaxDistanceForPositions(
                         effectiveLeftAnchor,
@@ -751,10 +750,9 @@ public class DoubleurPoteauxFronton
                 
                 if (candidatesRight.Count > 0)
                 {
-                    float rightFrontonEdge = frontonRightBound;
                     // The right edge reference is also 0.25m before the right bound, i.e. inward,
                     // unlike the left one which is outward.
-                    float effectiveRightAnchor = rightFrontonEdge - 0.25f;
+                    float effectiveRightAnchor = frontonRightBound - 0.25f;
                     float gapRightEdge = effectiveRightAnchor - lastDoubled.GetPositionInMeters();
                     float maxDistEdge = GetMaxDistanceForPositions(
                         lastDoubled.GetPositionInMeters(),
