@@ -1,12 +1,4 @@
-using System;
-using System.Linq;
-using Newtonsoft.Json;
 using UnityEngine;
-using UnityEngine.Networking;
-using UnityEngine.Events;
-using UnityEngine.Scripting;
-using UnityEngine.UI;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// A drop slot on a fence side that shows a sized preview box while an accessory is dragged over
