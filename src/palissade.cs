@@ -124,26 +124,26 @@ public class palissade : MonoBehaviour {
         case50 = (nbCases + 1) / 2;
         Debug.Log("case centrale  " + case50);
         //trouver la case + grille au milieu à 25 %
-        float varTest = (nbCases - 1) / 4f;
-        if (varTest % 2 == 0) {
-            case25 = (int)varTest + 1;
-        } else if (varTest - Mathf.Floor(varTest) != 0) {
-            if (Mathf.FloorToInt(varTest) % 2 == 0) {
-                case25 = (int)varTest + 1;
-            } else if (Mathf.FloorToInt(varTest) % 2 != 0) {
-                case25 = (int)varTest + 2;
+        float caseBrute = (nbCases - 1) / 4f;
+        if (caseBrute % 2 == 0) {
+            case25 = (int)caseBrute + 1;
+        } else if (caseBrute - Mathf.Floor(caseBrute) != 0) {
+            if (Mathf.FloorToInt(caseBrute) % 2 == 0) {
+                case25 = (int)caseBrute + 1;
+            } else if (Mathf.FloorToInt(caseBrute) % 2 != 0) {
+                case25 = (int)caseBrute + 2;
             }
         } else {
-            case25 = (int)varTest;
+            case25 = (int)caseBrute;
         }
 
         // Mirror of case25 from the other end, forced odd. With 113 cells: 113 - 29 = 84, so
         // case75 = 85.
-        varTest = nbCases - case25;
-        if (varTest % 2 == 0) {
-            case75 = (int)varTest + 1;
+        caseBrute = nbCases - case25;
+        if (caseBrute % 2 == 0) {
+            case75 = (int)caseBrute + 1;
         } else {
-            case75 = (int)varTest;
+            case75 = (int)caseBrute;
         }
 
         int[] nbGrilles = getNbGrilles(longueurTerrain);
@@ -154,29 +154,29 @@ public class palissade : MonoBehaviour {
         }
 
         longueurLigne = longueurLigne - s200;
-        bool g1;
-        bool g2;
-        bool g3;
-        bool g4;
-        g1 = (longueurLigne / 100f % 2 == 0);
-        g2 = (longueurLigne / 100f % 1 == 0);
-        g3 = (Mathf.FloorToInt(longueurLigne / 200f) % 2 == 0);
-        g4 = (longueurLigne / 200f % 1 == 0);
-        bool bi1 = false;
-        bool bi2 = false;
-        if (!g1 && !g2) {
-            bi1 = true;
+        bool bNbMetresPair;
+        bool bMetresEntiers;
+        bool bNb2mPair;
+        bool b2mEntiers;
+        bNbMetresPair = (longueurLigne / 100f % 2 == 0);
+        bMetresEntiers = (longueurLigne / 100f % 1 == 0);
+        bNb2mPair = (Mathf.FloorToInt(longueurLigne / 200f) % 2 == 0);
+        b2mEntiers = (longueurLigne / 200f % 1 == 0);
+        bool bMetresNonEntiers = false;
+        bool bNb2mImpairAvecReste = false;
+        if (!bNbMetresPair && !bMetresEntiers) {
+            bMetresNonEntiers = true;
         }
 
-        if (!g3 && !g4) {
-            bi2 = true;
+        if (!bNb2mPair && !b2mEntiers) {
+            bNb2mImpairAvecReste = true;
         }
 
         print(case50);
         // After this correction case50 is always odd, so it falls on a post. When the line length
         // is neither a whole metre nor a whole 2 m step, and there is no volleyball, it moves one
         // post further.
-        if (!Global.bVolley && (bi1 && bi2)) {
+        if (!Global.bVolley && (bMetresNonEntiers && bNb2mImpairAvecReste)) {
             case50 += case50 % 2 != 0 ? 2 : 1;
         } else {
             case50 += case50 % 2 != 0 ? 0 : 1;
@@ -187,17 +187,17 @@ public class palissade : MonoBehaviour {
 
         // Half-gap around the centre, in cells: 4 for a centred 2 m panel, 2 for a 1 m one, 0 when
         // no panel is centred.
-        int ecar1 = grillesCentrees[0] ? 4 : grillesCentrees[2] ? 2 : 0;
-        int ecar2 = grillesCentrees[1] ? 4 : ecar1;
+        int ecartCentre = grillesCentrees[0] ? 4 : grillesCentrees[2] ? 2 : 0;
+        int ecartGauche = grillesCentrees[1] ? 4 : ecartCentre;
 
-        int ecar3 = grillesCentrees[1] ? 2 : ecar1;
+        int ecartDroite = grillesCentrees[1] ? 2 : ecartCentre;
 
         //trouver la case 25 des buts bresiliens
         //avec les ecart 
         //but avec ecart 2 m
-        int restDemi = case50 - ecar2;
-        int q = ecar2;
-        int rest = case50 - ecar2;
+        int restDemi = case50 - ecartGauche;
+        int q = ecartGauche;
+        int rest = case50 - ecartGauche;
         // Walks 2 m (8 cells) at a time from the centre gap towards the left end and the right
         // end, until both meet. The do-while always runs at least one step.
         do {
@@ -216,9 +216,9 @@ public class palissade : MonoBehaviour {
         Debug.Log("case25 : " + case25But2m + ", " + case25But1m);
 
         //trouver la case 75 des buts bresiliens
-        restDemi = case50 + ecar3;
-        q = ecar3;
-        rest = case50 + ecar3;
+        restDemi = case50 + ecartDroite;
+        q = ecartDroite;
+        rest = case50 + ecartDroite;
         do {
             rest += 8;
             q += 8;
@@ -361,28 +361,28 @@ public class palissade : MonoBehaviour {
     private void setPoteauBasket(int gaucheDroite, bool bActiver) {
         int poteauCase = case25;
 
-        bool butBrest = false;
+        bool bButBresilien = false;
         if (gaucheDroite == 0) {
             Global.bPanierBasketLateralGauche = bActiver;
             if (Global.bButBresilienGauche) {
-                butBrest = true;
+                bButBresilien = true;
             }
         } else {
             poteauCase = case75;
             Global.bPanierBasketLateralDroite = bActiver;
             if (Global.bButBresilienDroite) {
-                butBrest = true;
+                bButBresilien = true;
             }
         }
 
         if (bActiver) {
-            if (!butBrest) {
+            if (!bButBresilien) {
                 tabBase[poteauCase] = "poteauBasket";
                 tabConstruction[poteauCase] = "poteauBasket";
                 tabObjetsBase[poteauCase] = "poteauBasket";
             }
         } else {
-            if (!butBrest) {
+            if (!bButBresilien) {
                 tabBase[poteauCase] = "poteau1";
                 tabConstruction[poteauCase] = null;
                 tabObjetsBase[poteauCase] = null;
@@ -397,21 +397,21 @@ public class palissade : MonoBehaviour {
     private void setButsBresiliens(bool butGauche, bool butDroite) {
         Global.bButBresilienDroite = butDroite || Global.bCombineBresilienDroite;
         Global.bButBresilienGauche = butGauche || Global.bCombineBresilienGauche;
-        string nomBrest01 = "butBresilien";
-        string nomBrest75 = "butBresilien";
+        string nomButGauche = "butBresilien";
+        string nomButDroite = "butBresilien";
 
         if ((butGauche || Global.bCombineBresilienGauche)) {
             if (Global.largeurButBresilienGauche == 100) {
-                nomBrest01 += "1m";
+                nomButGauche += "1m";
             } else if (Global.largeurButBresilienGauche == 200) {
-                nomBrest01 += "2m";
+                nomButGauche += "2m";
             } else if (Global.largeurButBresilienGauche == 101) {
-                nomBrest01 += "1m1";
+                nomButGauche += "1m1";
             } else {
-                nomBrest01 += "1m2" + (Global.hauteurPanierBasketLateralGauche).ToString();
+                nomButGauche += "1m2" + (Global.hauteurPanierBasketLateralGauche).ToString();
             }
 
-            tabBase[case25] = nomBrest01;
+            tabBase[case25] = nomButGauche;
             tabConstruction[case25] = tabBase[case25];
             tabObjetsBase[case25] = tabBase[case25];
         } else {
@@ -432,16 +432,16 @@ public class palissade : MonoBehaviour {
 
         if (butDroite || Global.bCombineBresilienDroite) {
             if (Global.largeurButBresilienDroite == 100) {
-                nomBrest75 += "1m";
+                nomButDroite += "1m";
             } else if (Global.largeurButBresilienDroite == 200) {
-                nomBrest75 += "2m";
+                nomButDroite += "2m";
             } else if (Global.largeurButBresilienDroite == 101) {
-                nomBrest75 += "1m1";
+                nomButDroite += "1m1";
             } else {
-                nomBrest75 += "1m2" + Global.hauteurPanierBasketLateralDroite.ToString();
+                nomButDroite += "1m2" + Global.hauteurPanierBasketLateralDroite.ToString();
             }
 
-            tabBase[case75] = nomBrest75;
+            tabBase[case75] = nomButDroite;
             tabConstruction[case75] = tabBase[case75];
             tabObjetsBase[case75] = tabBase[case75];
         } else {
@@ -670,21 +670,21 @@ public class palissade : MonoBehaviour {
 
         longueurLigne = longueurLigne - s200;
 
-        bool g1 = (longueurLigne / 100f % 2 == 0);
-        bool g2 = (longueurLigne / 100f % 1 == 0);
-        bool g3 = (Mathf.FloorToInt(longueurLigne / 200f) % 2 == 0);
-        bool g4 = (longueurLigne / 200f % 1 == 0);
+        bool bNbMetresPair = (longueurLigne / 100f % 2 == 0);
+        bool bMetresEntiers = (longueurLigne / 100f % 1 == 0);
+        bool bNb2mPair = (Mathf.FloorToInt(longueurLigne / 200f) % 2 == 0);
+        bool b2mEntiers = (longueurLigne / 200f % 1 == 0);
 
-        if (g1 && g2) {
-            if (!g3 && g4) {
+        if (bNbMetresPair && bMetresEntiers) {
+            if (!bNb2mPair && b2mEntiers) {
                 return new bool[] {
                     true,
                     false,
                     false
                 };
             }
-        } else if (!g1 && g2) {
-            if (g3 && !g4) {
+        } else if (!bNbMetresPair && bMetresEntiers) {
+            if (bNb2mPair && !b2mEntiers) {
                 return new bool[] {
                     false,
                     false,
@@ -692,7 +692,7 @@ public class palissade : MonoBehaviour {
                 };
             }
         } else {
-            if (g3 && !g4) {
+            if (bNb2mPair && !b2mEntiers) {
                 return new bool[] {
                     false,
                     true,
