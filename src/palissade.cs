@@ -971,14 +971,14 @@ public class palissade : MonoBehaviour {
         listePoteaux = new List<poteau>();
         string itemPreci = "";
         posObjets = 0;
-        int bGrande = 0;
+        int profondeurMax = 0;
         bool bPremiereGrilleTrouvee = false;
         int hauteurAccessoire = 0;
 
         bool bBrezilAccessoire = false;
         grille currentGrille = null;
         string itemPreci2 = "";
-        poteau premierPoteauTemp = null;
+        poteau poteauPrecedent = null;
         for (int item = 1; item < tabConstruction.Length; item++) {
             if (itemPreci != tabConstruction[item]) {
                 itemPreci = tabConstruction[item];
@@ -1006,8 +1006,8 @@ public class palissade : MonoBehaviour {
                                     objetInstancie.transform.GetChild(0).gameObject.SetActive(false);
                                     objetInstancie.transform.GetChild(1).gameObject.SetActive(true);
                                     hauteurAccessoire = 2;
-                                    if (premierPoteauTemp.taille > hauteurAccessoire) {
-                                        premierPoteauTemp.bPoteauCoteAccessoire2m = true;
+                                    if (poteauPrecedent.taille > hauteurAccessoire) {
+                                        poteauPrecedent.bPoteauCoteAccessoire2m = true;
                                     }
                                 } else if (Global.hauteurCadresDefaut0 >= 3) {
                                     objetInstancie.transform.GetChild(0).gameObject.SetActive(false);
@@ -1016,12 +1016,12 @@ public class palissade : MonoBehaviour {
                                     objetInstancie.transform.GetChild(2).GetComponentInChildren<grille>()
                                         .palissadeFronton = ligneActu;
                                     hauteurAccessoire = 3;
-                                    if (premierPoteauTemp.taille > hauteurAccessoire) {
-                                        premierPoteauTemp.bPoteauCoteAccessoire3m = true;
+                                    if (poteauPrecedent.taille > hauteurAccessoire) {
+                                        poteauPrecedent.bPoteauCoteAccessoire3m = true;
                                     }
                                 } else {
-                                    if (premierPoteauTemp.taille > hauteurAccessoire) {
-                                        premierPoteauTemp.bPoteauCoteAccessoire1m = true;
+                                    if (poteauPrecedent.taille > hauteurAccessoire) {
+                                        poteauPrecedent.bPoteauCoteAccessoire1m = true;
                                     }
                                 }
                             } else {
@@ -1029,8 +1029,8 @@ public class palissade : MonoBehaviour {
                                     objetInstancie.transform.GetChild(0).gameObject.SetActive(false);
                                     objetInstancie.transform.GetChild(1).gameObject.SetActive(true);
                                     hauteurAccessoire = 2;
-                                    if (premierPoteauTemp.taille > hauteurAccessoire) {
-                                        premierPoteauTemp.bPoteauCoteAccessoire2m = true;
+                                    if (poteauPrecedent.taille > hauteurAccessoire) {
+                                        poteauPrecedent.bPoteauCoteAccessoire2m = true;
                                     }
                                 } else if (Global.hauteurCadresDefaut1 >= 3) {
                                     objetInstancie.transform.GetChild(0).gameObject.SetActive(false);
@@ -1039,32 +1039,32 @@ public class palissade : MonoBehaviour {
                                     objetInstancie.transform.GetChild(2).GetComponentInChildren<grille>()
                                         .palissadeFronton = ligneActu;
                                     hauteurAccessoire = 3;
-                                    if (premierPoteauTemp.taille > hauteurAccessoire) {
-                                        premierPoteauTemp.bPoteauCoteAccessoire3m = true;
+                                    if (poteauPrecedent.taille > hauteurAccessoire) {
+                                        poteauPrecedent.bPoteauCoteAccessoire3m = true;
                                     }
                                 } else {
-                                    if (premierPoteauTemp.taille > hauteurAccessoire) {
-                                        premierPoteauTemp.bPoteauCoteAccessoire1m = true;
+                                    if (poteauPrecedent.taille > hauteurAccessoire) {
+                                        poteauPrecedent.bPoteauCoteAccessoire1m = true;
                                     }
                                 }
                             }
                         }
                     } else {
-                        if (premierPoteauTemp) {
-                            premierPoteauTemp.bNearAccessoire = true;
+                        if (poteauPrecedent) {
+                            poteauPrecedent.bNearAccessoire = true;
                         }
 
                         int hauteurCadres = ligneActu == 0 ? Global.hauteurCadresDefaut0 : Global.hauteurCadresDefaut1;
                         if (hauteurCadres >= 3) {
                             objetInstancie.transform.GetChild(2).gameObject.SetActive(true);
                             hauteurAccessoire = 3;
-                            if (premierPoteauTemp.taille > hauteurAccessoire) {
-                                premierPoteauTemp.bPoteauCoteAccessoire3m = true;
+                            if (poteauPrecedent.taille > hauteurAccessoire) {
+                                poteauPrecedent.bPoteauCoteAccessoire3m = true;
                             }
                         } else if (hauteurCadres == 2) {
-                            premierPoteauTemp.bPoteauCoteAccessoire2m = true;
+                            poteauPrecedent.bPoteauCoteAccessoire2m = true;
                         } else {
-                            premierPoteauTemp.bPoteauCoteAccessoire1m = true;
+                            poteauPrecedent.bPoteauCoteAccessoire1m = true;
                         }
 
                         objetInstancie.transform.GetChild(2).GetComponentInChildren<grille>().palissadeFronton =
@@ -1120,7 +1120,7 @@ public class palissade : MonoBehaviour {
                         }
                     }
                 } else if (tabConstruction[item].Contains("Bresilien")) {
-                    premierPoteauTemp.bNearAccessoire = true;
+                    poteauPrecedent.bNearAccessoire = true;
                     if (item < case50) {
                         if (Global.bPanierBasketLateralGauche) {
                             objetInstancie.transform.GetChild(0).transform
@@ -1156,13 +1156,13 @@ public class palissade : MonoBehaviour {
                     }
 
                     hauteurAccessoire = curHauteur;
-                    if (premierPoteauTemp.taille > hauteurAccessoire) {
+                    if (poteauPrecedent.taille > hauteurAccessoire) {
                         if (hauteurAccessoire == 1) {
-                            premierPoteauTemp.bPoteauCoteAccessoire1m = true;
+                            poteauPrecedent.bPoteauCoteAccessoire1m = true;
                         } else if (hauteurAccessoire == 2) {
-                            premierPoteauTemp.bPoteauCoteAccessoire2m = true;
+                            poteauPrecedent.bPoteauCoteAccessoire2m = true;
                         } else {
-                            premierPoteauTemp.bPoteauCoteAccessoire3m = true;
+                            poteauPrecedent.bPoteauCoteAccessoire3m = true;
                         }
                     }
                 }
@@ -1180,8 +1180,8 @@ public class palissade : MonoBehaviour {
                         cpt++;
                     }
 
-                    int viens = Mathf.FloorToInt(int.Parse(Global.profondeurObjets[tabConstruction[item]].ToString()));
-                    bGrande = Mathf.Max(viens, bGrande);
+                    int profondeur = Mathf.FloorToInt(int.Parse(Global.profondeurObjets[tabConstruction[item]].ToString()));
+                    profondeurMax = Mathf.Max(profondeur, profondeurMax);
                 }
 
                 if (ligneActu == 1 &&
@@ -1217,8 +1217,8 @@ public class palissade : MonoBehaviour {
                         objetInstancie.transform.GetChild(0).transform.localPosition = newPos;
                     }
 
-                    int viens = Mathf.FloorToInt(int.Parse(Global.profondeurObjets[tabConstruction[item]].ToString()));
-                    bGrande = Mathf.Max(viens, bGrande);
+                    int profondeur = Mathf.FloorToInt(int.Parse(Global.profondeurObjets[tabConstruction[item]].ToString()));
+                    profondeurMax = Mathf.Max(profondeur, profondeurMax);
                 } else //angles
                 {
                     if (tabConstruction[item].Contains("Angle")) {
@@ -1372,7 +1372,7 @@ public class palissade : MonoBehaviour {
 
                     // Remembered so that an accessory or goal that follows can flag the post on
                     // its left.
-                    premierPoteauTemp = objetInstancie.GetComponent<poteau>();
+                    poteauPrecedent = objetInstancie.GetComponent<poteau>();
                     bBrezilAccessoire = false;
                 }
             }
@@ -1483,10 +1483,10 @@ public class palissade : MonoBehaviour {
         }
 
         // 5. Post-Traitement UI : Gestion des poteaux d'angle des frontons
-        poteau[] liste1 = frontonRef.GetComponentsInChildren<poteau>(true);
-        poteau[] liste2 = frontonRefGauche.GetComponentsInChildren<poteau>(true);
+        poteau[] poteauxFronton = frontonRef.GetComponentsInChildren<poteau>(true);
+        poteau[] poteauxFrontonGauche = frontonRefGauche.GetComponentsInChildren<poteau>(true);
 
-        foreach (var p in liste1) {
+        foreach (var p in poteauxFronton) {
             // Skips goal posts and posts that are neither first nor last (iDernierPremier 0).
             if (p.bBut || p.iDernierPremier == 0) continue;
 
@@ -1497,7 +1497,7 @@ public class palissade : MonoBehaviour {
             }
         }
 
-        foreach (var p in liste2) {
+        foreach (var p in poteauxFrontonGauche) {
             if (p.bBut || p.iDernierPremier == 0) continue;
 
             if (p.isPoteauAngleWithPB()) {
@@ -1988,11 +1988,11 @@ public class palissade : MonoBehaviour {
         GameObject.Find("ToggleHauteurPB" + (ligneActu).ToString() + 3).GetComponent<Toggle>().interactable = true;
         GameObject.Find("ToggleHauteurPB" + (ligneActu).ToString() + 4).GetComponent<Toggle>().interactable = true;
 
-        Toggle t21 = GameObject.Find("ToggleBasketGauche1").GetComponent<Toggle>();
-        Toggle t22 = GameObject.Find("ToggleBasketGauche2").GetComponent<Toggle>();
-        Toggle t21d = GameObject.Find("ToggleBasketDroite1").GetComponent<Toggle>();
-        Toggle t22d = GameObject.Find("ToggleBasketDroite2").GetComponent<Toggle>();
-        Color baseColor = t21.GetComponentInChildren<Text>().color;
+        Toggle toggleBasketGauche1 = GameObject.Find("ToggleBasketGauche1").GetComponent<Toggle>();
+        Toggle toggleBasketGauche2 = GameObject.Find("ToggleBasketGauche2").GetComponent<Toggle>();
+        Toggle toggleBasketDroite1 = GameObject.Find("ToggleBasketDroite1").GetComponent<Toggle>();
+        Toggle toggleBasketDroite2 = GameObject.Find("ToggleBasketDroite2").GetComponent<Toggle>();
+        Color baseColor = toggleBasketGauche1.GetComponentInChildren<Text>().color;
         if (iHauteur == 3) {
             majUIPanierBasketLateral(true);
         }
@@ -2000,16 +2000,16 @@ public class palissade : MonoBehaviour {
         Color baseColorInactif = baseColor;
         baseColorInactif.a = 0.25f;
         baseColor.a = 1;
-        t21.GetComponentInChildren<Text>().color = t21.GetComponent<Toggle>().interactable
+        toggleBasketGauche1.GetComponentInChildren<Text>().color = toggleBasketGauche1.GetComponent<Toggle>().interactable
             ? baseColor
             : baseColorInactif;
-        t22.GetComponentInChildren<Text>().color = t22.GetComponent<Toggle>().interactable
+        toggleBasketGauche2.GetComponentInChildren<Text>().color = toggleBasketGauche2.GetComponent<Toggle>().interactable
             ? baseColor
             : baseColorInactif;
-        t21d.GetComponentInChildren<Text>().color = t21d.GetComponent<Toggle>().interactable
+        toggleBasketDroite1.GetComponentInChildren<Text>().color = toggleBasketDroite1.GetComponent<Toggle>().interactable
             ? baseColor
             : baseColorInactif;
-        t22d.GetComponentInChildren<Text>().color = t22d.GetComponent<Toggle>().interactable
+        toggleBasketDroite2.GetComponentInChildren<Text>().color = toggleBasketDroite2.GetComponent<Toggle>().interactable
             ? baseColor
             : baseColorInactif;
 
@@ -2044,7 +2044,7 @@ public class palissade : MonoBehaviour {
     /// on.
     /// </summary>
     public void changeTypeAngle(int valeur) {
-        Toggle[] tabTExte = new Toggle[3] {
+        Toggle[] tabToggles = new Toggle[3] {
             GameObject.Find("ToggleDroit").GetComponent<Toggle>(),
             GameObject.Find("ToggleArrondi").GetComponent<Toggle>(),
             GameObject.Find("Toggle45").GetComponent<Toggle>(),
@@ -2058,7 +2058,7 @@ public class palissade : MonoBehaviour {
                 majLigne();
                 palissadeBas.majLigne();
             } else {
-                tabTExte[Global.angleType].isOn = true;
+                tabToggles[Global.angleType].isOn = true;
             }
         }
     }
