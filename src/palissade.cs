@@ -2426,14 +2426,14 @@ public class palissade : MonoBehaviour {
     /// Returns the panel with the highest index at or below the sensor index, or null if none.
     /// </summary>
     private grille getGrillleFromCapteurIndex(int capteurIndex) {
-        grille[] grilleScript = gameObject.GetComponentsInChildren<grille>(true);
+        grille[] grilles = gameObject.GetComponentsInChildren<grille>(true);
 
-        var selectedPoteaux = grilleScript
+        var grilleTrouvee = grilles
             .Where(o => o.indice <= capteurIndex)
             .OrderByDescending(o => o.indice)
             .FirstOrDefault();
 
-        return selectedPoteaux;
+        return grilleTrouvee;
     }
 
     /// <summary>
@@ -2444,15 +2444,15 @@ public class palissade : MonoBehaviour {
         //retourne les 2 poteaux entre lesquels il y a le future grille (ou celle présente)
         poteau[] results = gameObject.GetComponentsInChildren<poteau>(true);
 
-        var selectedPoteaux = results
+        var poteauAvant = results
             .Where(o => o.indice <= capteurIndex)
             .OrderByDescending(o => o.indice)
             .FirstOrDefault();
-        var selectedPoteaux2 = results
+        var poteauApres = results
             .Where(o => o.indice >= capteurIndex)
             .OrderBy(o => o.indice)
             .FirstOrDefault();
-        return new[] { selectedPoteaux, selectedPoteaux2 };
+        return new[] { poteauAvant, poteauApres };
     }
 
     ///ACTION 2 (ajout accessoires de 2m et 3m)
@@ -2524,7 +2524,7 @@ public class palissade : MonoBehaviour {
         int totalLateral = 1;
         bool bLeft = false;
         bool bRight = false;
-        Vector3 grillePrecise = new Vector3(0, 0, 0);
+        Vector3 posGrille = new Vector3(0, 0, 0);
         Vector3 physicalPos = new Vector3(0, 0, 0);
         GameObject grilleADelete = null;
         GameObject grilleADelete2 = null;
@@ -2534,14 +2534,14 @@ public class palissade : MonoBehaviour {
 
         foreach (grille gScript in gameObject.GetComponentsInChildren<grille>()) {
             if (gScript.indice == indice && bLeft == false) {
-                grillePrecise = gScript.transform.parent.position;
+                posGrille = gScript.transform.parent.position;
                 compteur++;
                 bLeft = true;
                 if (indice2eGrille != -1) {
                     if (indice - indice2eGrille < 0) {
-                        grillePrecise.x = grillePrecise.x + 0;
+                        posGrille.x = posGrille.x + 0;
                     } else {
-                        grillePrecise.x = grillePrecise.x - 2f;
+                        posGrille.x = posGrille.x - 2f;
                     }
                 }
 
@@ -2557,7 +2557,7 @@ public class palissade : MonoBehaviour {
 
                     // Forces an odd index so it points at a post.
                     indice = (indice % 2 == 0) ? indice + 1 : indice; //verif indice a bien un poteau
-                    insererAccessoire(grillePrecise, grilleNext, indice);
+                    insererAccessoire(posGrille, grilleNext, indice);
                     return;
                 }
             } else if (gScript.indice == indice2eGrille && bRight == false) {
@@ -2576,7 +2576,7 @@ public class palissade : MonoBehaviour {
                     supprimerPoteauAccessoire3m(indicePoteauInter);
                     indice = (indice % 2 == 0) ? indice + 1 : indice; //verif indice a bien un poteau
 
-                    insererAccessoire(grillePrecise, grilleNext, indice);
+                    insererAccessoire(posGrille, grilleNext, indice);
                     return;
                 }
             }
@@ -2758,9 +2758,9 @@ public class palissade : MonoBehaviour {
     /// ball-stop kept but hidden. Other posts are marked not doublable. The search stops after two
     /// matches.
     /// </summary>
-    private void setAccessoirePoteauProperty(accessoires accessoirei, int distancePoteau, bool bPMR) {
-        int minusDist = accessoirei.indicePos - distancePoteau;
-        int plusDist = accessoirei.indicePos + distancePoteau;
+    private void setAccessoirePoteauProperty(accessoires accScript, int distancePoteau, bool bPMR) {
+        int minusDist = accScript.indicePos - distancePoteau;
+        int plusDist = accScript.indicePos + distancePoteau;
         poteau[] results = gameObject.GetComponentsInChildren<poteau>();
 
         int cptour = 0;
@@ -2955,7 +2955,7 @@ public class palissade : MonoBehaviour {
     //ACTION 0 (création blocs capteurs)
     private void creerBlocsCapteurs() {
         int deltaE = 0;
-        String stringifPrecise = "";
+        String nomPrecedent = "";
         foreach (Transform child in conteneurCapteurs1mPalissade.transform) {
             Destroy(child.gameObject);
         }
@@ -2991,11 +2991,11 @@ public class palissade : MonoBehaviour {
 
         for (int i = 1; i < tabAccessoires1m.Length; i = i + 2) {
             // Counts only when leaving a 1.5 m panel, so each panel adds its 5 cm once.
-            if (stringifPrecise == "grille1m55" && !tabConstruction[i].ToString().Contains("grille1m55")) {
+            if (nomPrecedent == "grille1m55" && !tabConstruction[i].ToString().Contains("grille1m55")) {
                 deltaE++;
             }
 
-            stringifPrecise = tabConstruction[i].ToString();
+            nomPrecedent = tabConstruction[i].ToString();
             if (tabAccessoires1m[i] != null) {
                 GameObject bloc1m = (GameObject)Instantiate(Resources.Load("objets/blocCapteur"),
                     new Vector3((i * 0.25f) - 0.25f - (posObjets / 2f) + deltaE * 0.05f, 0, 0), Quaternion.Euler(0, 180, 0));
@@ -3010,26 +3010,26 @@ public class palissade : MonoBehaviour {
         //accessoire de 2m
         for (int i = 1; i < tabAccessoires2m.Length; i = i + 2) {
             if (tabAccessoires2m[i] != null) {
-                GameObject bloc1m = (GameObject)Instantiate(Resources.Load("objets/blocCapteur"),
+                GameObject bloc2m = (GameObject)Instantiate(Resources.Load("objets/blocCapteur"),
                     new Vector3((i * 0.25f) - 0.25f - (posObjets / 2f), 0, 0), Quaternion.Euler(0, 180, 0));
-                bloc1m.GetComponentInChildren<capteurAccessoire>().indiceBloc = i;
-                bloc1m.transform.parent = conteneurCapteurs2mPalissade.transform;
-                bloc1m.transform.localPosition = new Vector3((i * 0.25f) - 0.25f -
+                bloc2m.GetComponentInChildren<capteurAccessoire>().indiceBloc = i;
+                bloc2m.transform.parent = conteneurCapteurs2mPalissade.transform;
+                bloc2m.transform.localPosition = new Vector3((i * 0.25f) - 0.25f -
                                                              (posObjets / 2f), 0, 0);
-                Global.ChangeLayers(bloc1m, "Palissades");
+                Global.ChangeLayers(bloc2m, "Palissades");
             }
         }
 
         //accessoire de 3m
         for (int i = 1; i < tabAccessoires3m.Length; i = i + 2) {
             if (tabAccessoires3m[i] != null) {
-                GameObject bloc1m = (GameObject)Instantiate(Resources.Load("objets/blocCapteur"),
+                GameObject bloc3m = (GameObject)Instantiate(Resources.Load("objets/blocCapteur"),
                     new Vector3((i * 0.25f) - 0.25f - (posObjets / 2f), 0, 0), Quaternion.Euler(0, 180, 0));
-                bloc1m.GetComponentInChildren<capteurAccessoire>().indiceBloc = i;
-                bloc1m.transform.parent = conteneurCapteurs3mPalissade.transform;
-                bloc1m.transform.localPosition = new Vector3((i * 0.25f) - 0.25f -
+                bloc3m.GetComponentInChildren<capteurAccessoire>().indiceBloc = i;
+                bloc3m.transform.parent = conteneurCapteurs3mPalissade.transform;
+                bloc3m.transform.localPosition = new Vector3((i * 0.25f) - 0.25f -
                                                              (posObjets / 2f), 0, 0);
-                Global.ChangeLayers(bloc1m, "Palissades");
+                Global.ChangeLayers(bloc3m, "Palissades");
             }
         }
 
@@ -3048,28 +3048,28 @@ public class palissade : MonoBehaviour {
                     dec = 0.8f;
                 }
 
-                GameObject bloc1m = (GameObject)Instantiate(Resources.Load("objets/blocCapteur"),
+                GameObject blocPoubelle = (GameObject)Instantiate(Resources.Load("objets/blocCapteur"),
                     new Vector3((i * 0.25f) - 0.25f - (posObjets / 2f) + deltaE * 0.05f, 0, 0 + dec),
                     Quaternion.Euler(0, 180, 0));
-                bloc1m.GetComponentInChildren<capteurAccessoire>().indiceBloc = i;
-                bloc1m.transform.parent = ConteneurCapteursPoubellePalissade.transform;
-                bloc1m.transform.localPosition = new Vector3((i * 0.25f) - 0.25f -
+                blocPoubelle.GetComponentInChildren<capteurAccessoire>().indiceBloc = i;
+                blocPoubelle.transform.parent = ConteneurCapteursPoubellePalissade.transform;
+                blocPoubelle.transform.localPosition = new Vector3((i * 0.25f) - 0.25f -
                                                              (posObjets / 2f) + deltaE * 0.05f,
                     0, 0 - dec);
-                Global.ChangeLayers(bloc1m, "Palissades");
+                Global.ChangeLayers(blocPoubelle, "Palissades");
             }
         }
 
         //assis debout
-        stringifPrecise = "";
+        nomPrecedent = "";
         int deltaES = 0;
         for (int i = 2; i < tabAccessoiresAssisDebout.Length - 1; i = i + 2) {
             if (tabConstruction[i] != null) {
-                if (stringifPrecise == "grille1m55" && !tabConstruction[i].ToString().Contains("grille1m55")) {
+                if (nomPrecedent == "grille1m55" && !tabConstruction[i].ToString().Contains("grille1m55")) {
                     deltaES++;
                 }
 
-                stringifPrecise = tabConstruction[i].ToString();
+                nomPrecedent = tabConstruction[i].ToString();
 
                 // One sitting/standing sensor per 2 m panel, at its centre (i+3). The loop then
                 // skips the rest of the panel.
@@ -3080,16 +3080,16 @@ public class palissade : MonoBehaviour {
                     }
 
                     int indiceBloc = (i + 3);
-                    GameObject bloc1m = (GameObject)Instantiate(Resources.Load("objets/blocCapteur"),
+                    GameObject blocAssisDebout = (GameObject)Instantiate(Resources.Load("objets/blocCapteur"),
                         new Vector3((indiceBloc * 0.25f) - 0.25f -
                                     (posObjets / 2f) + deltaE * 0.05f,
                             0, 0 + dec), Quaternion.Euler(0, 180, 0));
-                    bloc1m.GetComponentInChildren<capteurAccessoire>().indiceBloc = indiceBloc;
-                    bloc1m.transform.parent = ConteneurCapteursAssisDeboutPalissade.transform;
-                    bloc1m.transform.localPosition = new Vector3((indiceBloc * 0.25f) - 0.25f -
+                    blocAssisDebout.GetComponentInChildren<capteurAccessoire>().indiceBloc = indiceBloc;
+                    blocAssisDebout.transform.parent = ConteneurCapteursAssisDeboutPalissade.transform;
+                    blocAssisDebout.transform.localPosition = new Vector3((indiceBloc * 0.25f) - 0.25f -
                                                                  (posObjets / 2f) + deltaES * 0.05f,
                         0, 0 + dec);
-                    Global.ChangeLayers(bloc1m, "Palissades");
+                    Global.ChangeLayers(blocAssisDebout, "Palissades");
                     i = i + 6;
                 }
             }
@@ -3100,22 +3100,22 @@ public class palissade : MonoBehaviour {
         if (Global.angleType == 2 && Global.bAnglesDansPalissade) {
             //premier poteau coffre
             int indiceBloc = 2;
-            grille firstPoutre = getGrillleFromCapteurIndex(indiceBloc);
+            grille grillePremierCoffre = getGrillleFromCapteurIndex(indiceBloc);
             float decalage = (ligneActu == 0) ? (-1.1f) : 1.1f;
             Vector3 newPos = new Vector3((-posObjets / 2f), 0, decalage);
             Quaternion newRot = (ligneActu == 0)
                 ? Quaternion.Euler(0, -45, 0)
                 : Quaternion.Euler(0, 45, 0);
-            GameObject bloc1m = (GameObject)Instantiate(Resources.Load("objets/blocCapteur"),
+            GameObject blocCoffrePremier = (GameObject)Instantiate(Resources.Load("objets/blocCapteur"),
                 newPos, newRot);
-            Transform orthochildCapteurPos = bloc1m.transform.GetChild(0);
-            Vector3 orthochildCapteurPosArray = orthochildCapteurPos.localPosition;
-            orthochildCapteurPosArray.x = 0.775f;
-            orthochildCapteurPos.localPosition = orthochildCapteurPosArray;
-            bloc1m.GetComponentInChildren<capteurAccessoire>().indiceBloc = indiceBloc;
-            bloc1m.transform.parent = ConteneurCapteursCoffrePalissade.transform;
-            bloc1m.transform.localPosition = newPos;
-            Global.ChangeLayers(bloc1m, "Palissades");
+            Transform capteurPremier = blocCoffrePremier.transform.GetChild(0);
+            Vector3 posCapteurPremier = capteurPremier.localPosition;
+            posCapteurPremier.x = 0.775f;
+            capteurPremier.localPosition = posCapteurPremier;
+            blocCoffrePremier.GetComponentInChildren<capteurAccessoire>().indiceBloc = indiceBloc;
+            blocCoffrePremier.transform.parent = ConteneurCapteursCoffrePalissade.transform;
+            blocCoffrePremier.transform.localPosition = newPos;
+            Global.ChangeLayers(blocCoffrePremier, "Palissades");
 
             //dernier poteau coffre
             indiceBloc = (nbCases - 1);
@@ -3124,51 +3124,51 @@ public class palissade : MonoBehaviour {
             float decalageXbis = ligneActu == 1 ? 1.1f : 0;
             newPos = new Vector3(posObjets / 2f -
                                  decalageXbis, 0, decalage);
-            float decalageXbisBis = ligneActu == 1 ? -45 : 45;
-            newRot = Quaternion.Euler(0, decalageXbisBis, 0);
-            GameObject bloc1metPas = (GameObject)Instantiate(Resources.Load("objets/blocCapteur"),
+            float angleDernier = ligneActu == 1 ? -45 : 45;
+            newRot = Quaternion.Euler(0, angleDernier, 0);
+            GameObject blocCoffreDernier = (GameObject)Instantiate(Resources.Load("objets/blocCapteur"),
                 newPos, newRot);
-            Transform bloc1metPasBis = bloc1metPas.transform.GetChild(0);
-            Vector3 bloc1metPasBisAB = bloc1metPasBis.localPosition;
-            bloc1metPasBisAB.z = -0.775f;
-            bloc1metPasBis.localPosition = bloc1metPasBisAB;
-            bloc1metPas.GetComponentInChildren<capteurAccessoire>().indiceBloc = indiceBloc;
-            bloc1metPas.transform.parent = ConteneurCapteursCoffrePalissade.transform;
-            bloc1metPas.transform.localPosition = newPos;
-            Global.ChangeLayers(bloc1metPas, "Palissades");
-            bloc1m.GetComponentInChildren<capteurAccessoire>().setMaterial(0);
+            Transform capteurDernier = blocCoffreDernier.transform.GetChild(0);
+            Vector3 posCapteurDernier = capteurDernier.localPosition;
+            posCapteurDernier.z = -0.775f;
+            capteurDernier.localPosition = posCapteurDernier;
+            blocCoffreDernier.GetComponentInChildren<capteurAccessoire>().indiceBloc = indiceBloc;
+            blocCoffreDernier.transform.parent = ConteneurCapteursCoffrePalissade.transform;
+            blocCoffreDernier.transform.localPosition = newPos;
+            Global.ChangeLayers(blocCoffreDernier, "Palissades");
+            blocCoffrePremier.GetComponentInChildren<capteurAccessoire>().setMaterial(0);
         }
 
-        stringifPrecise = "";
+        nomPrecedent = "";
         deltaE = 0;
         for (int i = 2; i < tabAccessoiresCoffre.Length - 1; i = i + 2) {
             if (tabConstruction[i] != null) {
-                if (stringifPrecise == "grille1m55" && !tabConstruction[i].ToString().Contains("grille1m55")) {
+                if (nomPrecedent == "grille1m55" && !tabConstruction[i].ToString().Contains("grille1m55")) {
                     deltaE++;
                 }
 
-                stringifPrecise = tabConstruction[i].ToString();
+                nomPrecedent = tabConstruction[i].ToString();
 
                 // One chest sensor per 1.5 m panel, centred two cells in, after which the panel is
                 // skipped.
                 if (tabConstruction[i].Contains("grille1m55")) {
                     float dec = 0f;
                     int indiceBloc = (i + 2);
-                    GameObject bloc1m = (GameObject)Instantiate(Resources.Load("objets/blocCapteur"),
+                    GameObject blocCoffre = (GameObject)Instantiate(Resources.Load("objets/blocCapteur"),
                         new Vector3((indiceBloc * 0.25f) - 0.25f -
                                     (posObjets / 2f) + deltaE * 0.05f,
                             0, 0 + dec), Quaternion.Euler(0, 180, 0));
-                    bloc1m.GetComponentInChildren<capteurAccessoire>().indiceBloc = indiceBloc;
-                    bloc1m.transform.parent = ConteneurCapteursCoffrePalissade.transform;
-                    bloc1m.transform.localPosition = new Vector3((indiceBloc * 0.25f) - 0.25f -
+                    blocCoffre.GetComponentInChildren<capteurAccessoire>().indiceBloc = indiceBloc;
+                    blocCoffre.transform.parent = ConteneurCapteursCoffrePalissade.transform;
+                    blocCoffre.transform.localPosition = new Vector3((indiceBloc * 0.25f) - 0.25f -
                                                                  (posObjets / 2f) + deltaE * 0.05f,
                         0, 0 + dec);
 
                     if (Global.angleType == 2) {
-                        bloc1m.GetComponentInChildren<capteurAccessoire>().setMaterial(1);
+                        blocCoffre.GetComponentInChildren<capteurAccessoire>().setMaterial(1);
                     }
 
-                    Global.ChangeLayers(bloc1m, "Palissades");
+                    Global.ChangeLayers(blocCoffre, "Palissades");
                     i = i + 4;
                 }
             }
