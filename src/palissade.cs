@@ -2311,7 +2311,7 @@ public class palissade : MonoBehaviour {
                 string nameGrille = "";
                 foreach (var capteurScript in ConteneurCapteursCoffrePalissade.GetComponentsInChildren<capteurAccessoire>(true)) {
                     if (capteurScript.indiceBloc == position) {
-                        grille grilleResult = getGrillleFromCapteurIndex(capteurScript.indiceBloc);
+                        grille grilleResult = getGrilleFromCapteurIndex(capteurScript.indiceBloc);
                         if (!grilleResult) break;
                         nameGrille = grilleResult.transform.parent.name;
                         positionInstanciation = grilleResult.transform.parent.localPosition.x;
@@ -2425,7 +2425,7 @@ public class palissade : MonoBehaviour {
     /// <summary>
     /// Returns the panel with the highest index at or below the sensor index, or null if none.
     /// </summary>
-    private grille getGrillleFromCapteurIndex(int capteurIndex) {
+    private grille getGrilleFromCapteurIndex(int capteurIndex) {
         grille[] grilles = gameObject.GetComponentsInChildren<grille>(true);
 
         var grilleTrouvee = grilles
@@ -2741,7 +2741,7 @@ public class palissade : MonoBehaviour {
         }
 
         if (grilleNext != 0) {
-            inserererGrilleAccessoire(posGrille, grilleNext, indice, tailleAccessoire, newObjet.GetComponent<accessoires>());
+            insererGrilleAccessoire(posGrille, grilleNext, indice, tailleAccessoire, newObjet.GetComponent<accessoires>());
         }
 
         nomInterAccessoire = "";
@@ -2784,7 +2784,7 @@ public class palissade : MonoBehaviour {
 
     //insere grille chez accessoire
     //parametres : grille la plus proche, indice de la grille la plus proche
-    private void inserererGrilleAccessoire(Vector3 posGrille, int nextGrille, int indice, int largeurAccessoire,
+    private void insererGrilleAccessoire(Vector3 posGrille, int nextGrille, int indice, int largeurAccessoire,
         accessoires AccessoireInsere) {
         int decalage = 0;
         int indiceInitial = indice;
@@ -3100,7 +3100,7 @@ public class palissade : MonoBehaviour {
         if (Global.angleType == 2 && Global.bAnglesDansPalissade) {
             //premier poteau coffre
             int indiceBloc = 2;
-            grille grillePremierCoffre = getGrillleFromCapteurIndex(indiceBloc);
+            grille grillePremierCoffre = getGrilleFromCapteurIndex(indiceBloc);
             float decalage = (ligneActu == 0) ? (-1.1f) : 1.1f;
             Vector3 newPos = new Vector3((-posObjets / 2f), 0, decalage);
             Quaternion newRot = (ligneActu == 0)
@@ -3119,7 +3119,7 @@ public class palissade : MonoBehaviour {
 
             //dernier poteau coffre
             indiceBloc = (nbCases - 1);
-            getGrillleFromCapteurIndex(indiceBloc);
+            getGrilleFromCapteurIndex(indiceBloc);
             decalage = (ligneActu == 0) ? 0f : 1.1f;
             float decalageXbis = ligneActu == 1 ? 1.1f : 0;
             newPos = new Vector3(posObjets / 2f -
