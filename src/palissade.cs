@@ -1072,18 +1072,18 @@ public class palissade : MonoBehaviour {
 
                         if (ligneActu == 1) {
                             if (tabConstruction[item].Contains("PMR22")) {
-                                objetInstancie.transform.transform.localPosition =
+                                objetInstancie.transform.localPosition =
                                     new Vector3(posObjets + objetLargeur, 0, 0);
-                                objetInstancie.transform.transform.localRotation = Quaternion.Euler(-90, 0, 0);
+                                objetInstancie.transform.localRotation = Quaternion.Euler(-90, 0, 0);
                             } else {
-                                objetInstancie.transform.transform.localRotation = Quaternion.Euler(-90, 0, 0);
+                                objetInstancie.transform.localRotation = Quaternion.Euler(-90, 0, 0);
                             }
                         } else {
                             if (!tabConstruction[item].Contains("PMR22")) {
-                                objetInstancie.transform.transform.localPosition =
+                                objetInstancie.transform.localPosition =
                                     new Vector3(posObjets + objetLargeur, 0, 0);
                             } else {
-                                objetInstancie.transform.transform.localPosition = new Vector3(posObjets, 0, 0);
+                                objetInstancie.transform.localPosition = new Vector3(posObjets, 0, 0);
                             }
                         }
                     }
@@ -1224,11 +1224,10 @@ public class palissade : MonoBehaviour {
                     if (tabConstruction[item].Contains("Angle")) {
                         bBrezilAccessoire = false;
                         int r = 0;
-                        float dec = objetLargeur;
                         if (ligneActu == 1) {
                             if (item == 1) {
                                 objetInstancie.transform.Rotate(0, 0, -90 + r);
-                                objetInstancie.transform.Translate(-dec, 0, 0);
+                                objetInstancie.transform.Translate(-objetLargeur, 0, 0);
                             } else {
                                 objetInstancie.transform.Rotate(0, 0, 180 + r);
                             }
@@ -1256,8 +1255,7 @@ public class palissade : MonoBehaviour {
                 if (!tabConstruction[item].Contains("poteau")) {
                     // Only non-post objects consume length, so posts sit exactly on the joint
                     // between two panels.
-                    float objetSurLongueur = objetLargeur;
-                    posObjets = posObjets + objetSurLongueur;
+                    posObjets = posObjets + objetLargeur;
                     // Stops building once the line passes the rounded length plus 50 cm. With 2800
                     // the limit is 28.5 m. Posts and sensors after that point are never created.
                     if (posObjets > (longueurArrondie + 50) / 100f) {
@@ -2053,7 +2051,7 @@ public class palissade : MonoBehaviour {
         if (ValueLongueur != null) {
             string strLong = ValueLongueur.GetComponent<Text>().text;
             float fLongueur = float.Parse(strLong.Substring(0, (strLong.Length - 2)));
-            if (fLongueur / 1f >= scriptPiste.checkLongueurMinButBr(valeur)) {
+            if (fLongueur >= scriptPiste.checkLongueurMinButBr(valeur)) {
                 Global.angleType = valeur;
                 majLigne();
                 palissadeBas.majLigne();
