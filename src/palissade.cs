@@ -725,7 +725,7 @@ public class palissade : MonoBehaviour {
         //au départ tous les intervalles sont du type poteau1
         bool[] grillesCentrees = checkGrillesCentrees();
         bool grilleCentree2m = grillesCentrees[0];
-        bool grilleCentree1m = grillesCentrees[1];
+        bool grilleCentree1m55 = grillesCentrees[1];
 
         bool checkGrilleCentree = (grillesCentrees[2] || grillesCentrees[1] || grillesCentrees[0]);
 
@@ -764,7 +764,7 @@ public class palissade : MonoBehaviour {
                             plageGrilleCentreeIni = i - 4;
                             cleTabPoteaux2eMoitie.Add(i + 4);
                             plageGrilleCentreeFin = i + 4;
-                        } else if (grilleCentree1m) {
+                        } else if (grilleCentree1m55) {
                             for (int j = i - 3; j < (i + 2); j++) {
                                 tabConstruction[j] = "grille1m55";
                             }
