@@ -596,7 +596,7 @@ public class Global : MonoBehaviour
 		component.alpha = 1f;
 		component.blocksRaycasts = true;
 		component.interactable = true;
-		alerteGrilleEditable.SetActive(value: true);
+		alerteGrilleEditable.SetActive(true);
 	}
 
 	/// <summary>
@@ -618,7 +618,7 @@ public class Global : MonoBehaviour
 		component.alpha = 1f;
 		component.blocksRaycasts = true;
 		component.interactable = true;
-		alertePoteauEditable.SetActive(value: true);
+		alertePoteauEditable.SetActive(true);
 	}
 
 	public void changeTailleAccessoireInter(int valeur)
@@ -756,7 +756,7 @@ public class Global : MonoBehaviour
 	{
 		if (grilleSelec != null)
 		{
-			grilleSelec.activerGrille(actif: false);
+			grilleSelec.activerGrille(false);
 			grilleSelec = null;
 		}
 	}
@@ -784,7 +784,7 @@ public class Global : MonoBehaviour
 
 	public void switchPoteauRehausser(bool bRehausser)
 	{
-		if ((bool)poteauSelec && bPoteauxEditables)
+		if (poteauSelec != null && bPoteauxEditables)
 		{
 			poteauSelec.switchRehausserPoteau(bRehausser);
 		}
@@ -1139,8 +1139,8 @@ public class Global : MonoBehaviour
 		if (!bRechargeUI)
 		{
 			bFiletToit = false;
-			GameObject.Find("ToggleFiletToit33").GetComponent<Toggle>().SetIsOnWithoutNotify(value: false);
-			GameObject.Find("ToggleFiletToit34").GetComponent<Toggle>().SetIsOnWithoutNotify(value: false);
+			GameObject.Find("ToggleFiletToit33").GetComponent<Toggle>().SetIsOnWithoutNotify(false);
+			GameObject.Find("ToggleFiletToit34").GetComponent<Toggle>().SetIsOnWithoutNotify(false);
 		}
 		majEntretoises();
 		Color color = matEntretoises.color;
@@ -1243,8 +1243,8 @@ public class Global : MonoBehaviour
 		return new Camera[5]
 		{
 			cameraUI.GetComponent<Camera>(),
-			frontonGauche.butFronton.GetComponentsInChildren<Camera>(includeInactive: true)[0],
-			frontonDroite.butFronton.GetComponentsInChildren<Camera>(includeInactive: true)[0],
+			frontonGauche.butFronton.GetComponentsInChildren<Camera>(true)[0],
+			frontonDroite.butFronton.GetComponentsInChildren<Camera>(true)[0],
 			null,
 			null
 		};
@@ -1256,7 +1256,7 @@ public class Global : MonoBehaviour
 		Camera[] array = getCameras();
 		foreach (Camera camera in array)
 		{
-			if (!(camera == null))
+			if (camera != null)
 			{
 				// Visibility is controlled through each camera's culling mask bit for the layer;
 				// entries that are null in getCameras are skipped.
@@ -1271,7 +1271,7 @@ public class Global : MonoBehaviour
 		Camera[] array = getCameras();
 		foreach (Camera camera in array)
 		{
-			if (!(camera == null))
+			if (camera != null)
 			{
 				camera.cullingMask |= 1 << LayerMask.NameToLayer("Frontons");
 			}
@@ -1284,7 +1284,7 @@ public class Global : MonoBehaviour
 		Camera[] array = getCameras();
 		foreach (Camera camera in array)
 		{
-			if (!(camera == null))
+			if (camera != null)
 			{
 				camera.cullingMask &= ~(1 << LayerMask.NameToLayer("Palissades"));
 			}
@@ -1297,7 +1297,7 @@ public class Global : MonoBehaviour
 		Camera[] array = getCameras();
 		foreach (Camera camera in array)
 		{
-			if (!(camera == null))
+			if (camera != null)
 			{
 				camera.cullingMask &= ~(1 << LayerMask.NameToLayer("Frontons"));
 			}
@@ -1460,7 +1460,7 @@ public class Global : MonoBehaviour
 			{
 				// Switching the net off selects the suffix "0" toggle on all four sides without
 				// notifying, so the UI shows no ball-stop height without re-running its handlers.
-				GameObject.Find("ToggleHauteurPB" + j + "0").GetComponent<Toggle>().SetIsOnWithoutNotify(value: true);
+				GameObject.Find("ToggleHauteurPB" + j + "0").GetComponent<Toggle>().SetIsOnWithoutNotify(true);
 			}
 		}
 	}
