@@ -1314,16 +1314,16 @@ public class Global : MonoBehaviour
 			// The handlers of every sibling toggle are detached before ToggleButBrGauche0.isOn is
 			// set and restored afterwards, so selecting the first width toggle does not fire their
 			// callbacks and overwrite the width of 102 set just above.
-			System.Array array = new Toggle.ToggleEvent[componentsInChildren.Length];
+			Toggle.ToggleEvent[] array = new Toggle.ToggleEvent[componentsInChildren.Length];
 			for (int i = 0; i < componentsInChildren.Length; i++)
 			{
-				array.SetValue(componentsInChildren[i].onValueChanged, i);
+				array[i] = componentsInChildren[i].onValueChanged;
 				componentsInChildren[i].onValueChanged = new Toggle.ToggleEvent();
 			}
 			ToggleButBrGauche0.isOn = true;
 			for (int j = 0; j < componentsInChildren.Length; j++)
 			{
-				componentsInChildren[j].onValueChanged = (Toggle.ToggleEvent)array.GetValue(j);
+				componentsInChildren[j].onValueChanged = array[j];
 			}
 		}
 	}
@@ -1338,16 +1338,16 @@ public class Global : MonoBehaviour
 			// Same detach-and-restore sequence as the left side: the handlers are saved by index
 			// and put back in the same order, so the array must be filled before any handler is
 			// replaced.
-			System.Array array = new Toggle.ToggleEvent[componentsInChildren.Length];
+			Toggle.ToggleEvent[] array = new Toggle.ToggleEvent[componentsInChildren.Length];
 			for (int i = 0; i < componentsInChildren.Length; i++)
 			{
-				array.SetValue(componentsInChildren[i].onValueChanged, i);
+				array[i] = componentsInChildren[i].onValueChanged;
 				componentsInChildren[i].onValueChanged = new Toggle.ToggleEvent();
 			}
 			ToggleButBrDroite0.isOn = true;
 			for (int j = 0; j < componentsInChildren.Length; j++)
 			{
-				componentsInChildren[j].onValueChanged = (Toggle.ToggleEvent)array.GetValue(j);
+				componentsInChildren[j].onValueChanged = array[j];
 			}
 		}
 	}
