@@ -550,22 +550,22 @@ public class Global : MonoBehaviour
 			StartCoroutine(grille.paliFrontonObjet.GetComponent<palissade>().majRehaussePoteaux());
 			return;
 		}
-		fronton component = grille.paliFrontonObjet.GetComponent<fronton>();
-		if (component != null)
+		fronton fronton = grille.paliFrontonObjet.GetComponent<fronton>();
+		if (fronton != null)
 		{
-			StartCoroutine(component.majRehaussePoteauxFronton(true));
+			StartCoroutine(fronton.majRehaussePoteauxFronton(true));
 			// With angle type 0, the first and last panels of an end wall are corners shared with
 			// a fence, so that fence's posts are raised as well: the first panel goes with
 			// palissadeRef, the last with palissadeRefBas.
-			if (angleType == 0 && (grille == component.premiereGrille || grille == component.derniereGrille))
+			if (angleType == 0 && (grille == fronton.premiereGrille || grille == fronton.derniereGrille))
 			{
-				if (grille == component.premiereGrille)
+				if (grille == fronton.premiereGrille)
 				{
-					StartCoroutine(component.palissadeRef.GetComponent<palissade>().majRehaussePoteaux());
+					StartCoroutine(fronton.palissadeRef.GetComponent<palissade>().majRehaussePoteaux());
 				}
 				else
 				{
-					StartCoroutine(component.palissadeRefBas.GetComponent<palissade>().majRehaussePoteaux());
+					StartCoroutine(fronton.palissadeRefBas.GetComponent<palissade>().majRehaussePoteaux());
 				}
 			}
 		}
@@ -592,10 +592,10 @@ public class Global : MonoBehaviour
 		{
 			desactiverPoteauSelec();
 		}
-		CanvasGroup component = GameObject.Find("PanelAlertes").GetComponent<CanvasGroup>();
-		component.alpha = 1f;
-		component.blocksRaycasts = true;
-		component.interactable = true;
+		CanvasGroup canvasAlertes = GameObject.Find("PanelAlertes").GetComponent<CanvasGroup>();
+		canvasAlertes.alpha = 1f;
+		canvasAlertes.blocksRaycasts = true;
+		canvasAlertes.interactable = true;
 		alerteGrilleEditable.SetActive(true);
 	}
 
@@ -614,10 +614,10 @@ public class Global : MonoBehaviour
 		{
 			desactiverGrilleSelec();
 		}
-		CanvasGroup component = GameObject.Find("PanelAlertes").GetComponent<CanvasGroup>();
-		component.alpha = 1f;
-		component.blocksRaycasts = true;
-		component.interactable = true;
+		CanvasGroup canvasAlertes = GameObject.Find("PanelAlertes").GetComponent<CanvasGroup>();
+		canvasAlertes.alpha = 1f;
+		canvasAlertes.blocksRaycasts = true;
+		canvasAlertes.interactable = true;
 		alertePoteauEditable.SetActive(true);
 	}
 
@@ -809,18 +809,18 @@ public class Global : MonoBehaviour
 		{
 			// Sides are numbered 0 to 3 as in CheckGrille3m: top fence, bottom fence, left end
 			// wall, right end wall.
-			Toggle component = GameObject.Find("ToggleHauteurPB" + i + "0B").GetComponent<Toggle>();
+			Toggle toggleHauteur0 = GameObject.Find("ToggleHauteurPB" + i + "0B").GetComponent<Toggle>();
 			// A side that already holds a size-3 panel, or whose default frame height is 3, gets
 			// its height-0 toggle disabled and greyed out.
 			if (CheckGrille3m(i))
 			{
-				component.interactable = false;
-				component.GetComponentInChildren<Text>().color = new Color(0.706f, 0.706f, 0.706f);
+				toggleHauteur0.interactable = false;
+				toggleHauteur0.GetComponentInChildren<Text>().color = new Color(0.706f, 0.706f, 0.706f);
 			}
 			else
 			{
-				component.interactable = true;
-				component.GetComponentInChildren<Text>().color = new Color(1f, 1f, 1f);
+				toggleHauteur0.interactable = true;
+				toggleHauteur0.GetComponentInChildren<Text>().color = new Color(1f, 1f, 1f);
 			}
 		}
 	}
@@ -834,11 +834,11 @@ public class Global : MonoBehaviour
 			{
 				return true;
 			}
-			foreach (grille componentsInChild4 in palissadeHaut.GetComponentsInChildren<grille>())
+			foreach (grille grille in palissadeHaut.GetComponentsInChildren<grille>())
 			{
 				// On the fences, corner panels only count when bAnglesDansPalissade says corners
 				// belong to the fence; only first-level panels are checked.
-				if (componentsInChild4.niveau == 1 && (!componentsInChild4.bAngle || (componentsInChild4.bAngle && bAnglesDansPalissade)) && componentsInChild4.taille == 3)
+				if (grille.niveau == 1 && (!grille.bAngle || (grille.bAngle && bAnglesDansPalissade)) && grille.taille == 3)
 				{
 					return true;
 				}
@@ -849,9 +849,9 @@ public class Global : MonoBehaviour
 			{
 				return true;
 			}
-			foreach (grille componentsInChild3 in palissadeBas.GetComponentsInChildren<grille>())
+			foreach (grille grille in palissadeBas.GetComponentsInChildren<grille>())
 			{
-				if (componentsInChild3.niveau == 1 && (!componentsInChild3.bAngle || (componentsInChild3.bAngle && bAnglesDansPalissade)) && componentsInChild3.taille == 3)
+				if (grille.niveau == 1 && (!grille.bAngle || (grille.bAngle && bAnglesDansPalissade)) && grille.taille == 3)
 				{
 					return true;
 				}
@@ -863,9 +863,9 @@ public class Global : MonoBehaviour
 				return true;
 			}
 			// End walls have no corner rule, so any first-level panel of size 3 is enough.
-			foreach (grille componentsInChild2 in frontonGauche.GetComponentsInChildren<grille>())
+			foreach (grille grille in frontonGauche.GetComponentsInChildren<grille>())
 			{
-				if (componentsInChild2.niveau == 1 && componentsInChild2.taille == 3)
+				if (grille.niveau == 1 && grille.taille == 3)
 				{
 					return true;
 				}
@@ -876,9 +876,9 @@ public class Global : MonoBehaviour
 			{
 				return true;
 			}
-			foreach (grille componentsInChild in frontonDroite.GetComponentsInChildren<grille>())
+			foreach (grille grille in frontonDroite.GetComponentsInChildren<grille>())
 			{
-				if (componentsInChild.niveau == 1 && componentsInChild.taille == 3)
+				if (grille.niveau == 1 && grille.taille == 3)
 				{
 					return true;
 				}
@@ -1143,39 +1143,39 @@ public class Global : MonoBehaviour
 			GameObject.Find("ToggleFiletToit34").GetComponent<Toggle>().SetIsOnWithoutNotify(false);
 		}
 		majEntretoises();
-		Color color = matEntretoises.color;
-		Color color2 = matEntretoisesCacheVis.color;
+		Color couleurEntretoises = matEntretoises.color;
+		Color couleurCacheVis = matEntretoisesCacheVis.color;
 		if (!bEntretoiseVisible)
 		{
-			color.a = 0f;
-			color2.a = 0f;
+			couleurEntretoises.a = 0f;
+			couleurCacheVis.a = 0f;
 		}
 		else
 		{
-			color.a = 1f;
-			color2.a = 1f;
+			couleurEntretoises.a = 1f;
+			couleurCacheVis.a = 1f;
 		}
-		matEntretoises.color = color;
-		matEntretoisesCacheVis.color = color2;
+		matEntretoises.color = couleurEntretoises;
+		matEntretoisesCacheVis.color = couleurCacheVis;
 		forcerMajLigne(bForcer: true);
 	}
 
 	private void majEntretoises()
 	{
-		Color color = matEntretoises.color;
-		Color color2 = matEntretoisesCacheVis.color;
+		Color couleurEntretoises = matEntretoises.color;
+		Color couleurCacheVis = matEntretoisesCacheVis.color;
 		if (!bEntretoiseVisible)
 		{
-			color.a = 0f;
-			color2.a = 0f;
+			couleurEntretoises.a = 0f;
+			couleurCacheVis.a = 0f;
 		}
 		else
 		{
-			color.a = 1f;
-			color2.a = 1f;
+			couleurEntretoises.a = 1f;
+			couleurCacheVis.a = 1f;
 		}
-		matEntretoises.color = color;
-		matEntretoisesCacheVis.color = color2;
+		matEntretoises.color = couleurEntretoises;
+		matEntretoisesCacheVis.color = couleurCacheVis;
 	}
 
 	public static void ChangeLayers(GameObject go, string name)
@@ -1310,20 +1310,20 @@ public class Global : MonoBehaviour
 		if (bAffiche)
 		{
 			largeurButBresilienGauche = 102;
-			Toggle[] componentsInChildren = ToggleButBrGauche0.transform.parent.GetComponentsInChildren<Toggle>();
+			Toggle[] togglesLargeur = ToggleButBrGauche0.transform.parent.GetComponentsInChildren<Toggle>();
 			// The handlers of every sibling toggle are detached before ToggleButBrGauche0.isOn is
 			// set and restored afterwards, so selecting the first width toggle does not fire their
 			// callbacks and overwrite the width of 102 set just above.
-			Toggle.ToggleEvent[] array = new Toggle.ToggleEvent[componentsInChildren.Length];
-			for (int i = 0; i < componentsInChildren.Length; i++)
+			Toggle.ToggleEvent[] evenementsSauves = new Toggle.ToggleEvent[togglesLargeur.Length];
+			for (int i = 0; i < togglesLargeur.Length; i++)
 			{
-				array[i] = componentsInChildren[i].onValueChanged;
-				componentsInChildren[i].onValueChanged = new Toggle.ToggleEvent();
+				evenementsSauves[i] = togglesLargeur[i].onValueChanged;
+				togglesLargeur[i].onValueChanged = new Toggle.ToggleEvent();
 			}
 			ToggleButBrGauche0.isOn = true;
-			for (int j = 0; j < componentsInChildren.Length; j++)
+			for (int j = 0; j < togglesLargeur.Length; j++)
 			{
-				componentsInChildren[j].onValueChanged = array[j];
+				togglesLargeur[j].onValueChanged = evenementsSauves[j];
 			}
 		}
 	}
@@ -1334,20 +1334,20 @@ public class Global : MonoBehaviour
 		if (bAffiche)
 		{
 			largeurButBresilienDroite = 102;
-			Toggle[] componentsInChildren = ToggleButBrDroite0.transform.parent.GetComponentsInChildren<Toggle>();
+			Toggle[] togglesLargeur = ToggleButBrDroite0.transform.parent.GetComponentsInChildren<Toggle>();
 			// Same detach-and-restore sequence as the left side: the handlers are saved by index
 			// and put back in the same order, so the array must be filled before any handler is
 			// replaced.
-			Toggle.ToggleEvent[] array = new Toggle.ToggleEvent[componentsInChildren.Length];
-			for (int i = 0; i < componentsInChildren.Length; i++)
+			Toggle.ToggleEvent[] evenementsSauves = new Toggle.ToggleEvent[togglesLargeur.Length];
+			for (int i = 0; i < togglesLargeur.Length; i++)
 			{
-				array[i] = componentsInChildren[i].onValueChanged;
-				componentsInChildren[i].onValueChanged = new Toggle.ToggleEvent();
+				evenementsSauves[i] = togglesLargeur[i].onValueChanged;
+				togglesLargeur[i].onValueChanged = new Toggle.ToggleEvent();
 			}
 			ToggleButBrDroite0.isOn = true;
-			for (int j = 0; j < componentsInChildren.Length; j++)
+			for (int j = 0; j < togglesLargeur.Length; j++)
 			{
-				componentsInChildren[j].onValueChanged = array[j];
+				togglesLargeur[j].onValueChanged = evenementsSauves[j];
 			}
 		}
 	}
