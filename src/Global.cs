@@ -773,8 +773,7 @@ public class Global : MonoBehaviour
 	public void switchPlatinesVisibles(bool bAfficher)
 	{
 		bPlatine = bAfficher;
-		platine[] array = (platine[])UnityEngine.Object.FindObjectsOfType(typeof(platine));
-		foreach (platine platine in array)
+		foreach (platine platine in (platine[])UnityEngine.Object.FindObjectsOfType(typeof(platine)))
 		{
 			platine.masquePlatine(bAfficher);
 		}
@@ -1253,8 +1252,7 @@ public class Global : MonoBehaviour
 	private void ShowPalissades()
 	{
 		bAfficheFrontonsSeuls = false;
-		Camera[] array = getCameras();
-		foreach (Camera camera in array)
+		foreach (Camera camera in getCameras())
 		{
 			if (camera != null)
 			{
@@ -1268,8 +1266,7 @@ public class Global : MonoBehaviour
 	private void ShowFrontons()
 	{
 		bAfficheButsSeuls = false;
-		Camera[] array = getCameras();
-		foreach (Camera camera in array)
+		foreach (Camera camera in getCameras())
 		{
 			if (camera != null)
 			{
@@ -1281,8 +1278,7 @@ public class Global : MonoBehaviour
 	private void HidePalissades()
 	{
 		bAfficheFrontonsSeuls = true;
-		Camera[] array = getCameras();
-		foreach (Camera camera in array)
+		foreach (Camera camera in getCameras())
 		{
 			if (camera != null)
 			{
@@ -1294,8 +1290,7 @@ public class Global : MonoBehaviour
 	private void HideFrontons()
 	{
 		bAfficheButsSeuls = true;
-		Camera[] array = getCameras();
-		foreach (Camera camera in array)
+		foreach (Camera camera in getCameras())
 		{
 			if (camera != null)
 			{
