@@ -14,8 +14,8 @@ public class OpenCloseMenus : MonoBehaviour {
             canvasRaycast =  gameObject.GetComponent<CanvasGroup>();
         }
 
-        public void lancerAnim(bool toto) {
-            if (toto)
+        public void lancerAnim(bool bOuvrir) {
+            if (bOuvrir)
             {
             GetComponent<Animation>().Play("AnimMenusDeroulants");
         }
@@ -27,7 +27,7 @@ public class OpenCloseMenus : MonoBehaviour {
 
         // canvasRaycast may be null when this object has no CanvasGroup; the animation still
         // plays.
-        if (canvasRaycast != null) canvasRaycast.blocksRaycasts = toto;
+        if (canvasRaycast != null) canvasRaycast.blocksRaycasts = bOuvrir;
 	}
 
 }
