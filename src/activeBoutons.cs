@@ -20,19 +20,19 @@ public class activeBoutons : MonoBehaviour
     }
     public void switchActivePF(bool bEtat)
     {
-        Color colorOrange = new Color(1, 1, 1, 1);
-        Color colorGris = new Color(200f/255f, 200f / 255f, 200f / 255f, 0.5f);
+        Color colorPF = new Color(1, 1, 1, 1);
+        Color colorQuartOuDemi = new Color(200f/255f, 200f / 255f, 200f / 255f, 0.5f);
         if (bEtat)
         {
-            colorOrange = new Color(200f / 255f, 200f / 255f, 200f / 255f, 0.5f);
-            colorGris = new Color(1, 1, 1, 1);
+            colorPF = new Color(200f / 255f, 200f / 255f, 200f / 255f, 0.5f);
+            colorQuartOuDemi = new Color(1, 1, 1, 1);
         }
-        textePF.color = colorOrange;
-        texteLongueurPF.color = colorOrange;
-        texteLargeurPF.color = colorOrange;
-        texteLongueurPFm.color = colorOrange;
-        texteLargeurPFm.color = colorOrange;
-        texteQuartOuDemi.color = colorGris;
+        textePF.color = colorPF;
+        texteLongueurPF.color = colorPF;
+        texteLargeurPF.color = colorPF;
+        texteLongueurPFm.color = colorPF;
+        texteLargeurPFm.color = colorPF;
+        texteQuartOuDemi.color = colorQuartOuDemi;
         ToggleQuartOuDemiDemi.interactable = bEtat;
         ToggleQuartOuDemiQuart.interactable = bEtat;
         inputLongueurPF.interactable = !bEtat;
