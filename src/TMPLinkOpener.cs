@@ -1,11 +1,5 @@
 using TMPro;
-using Newtonsoft.Json;
 using UnityEngine;
-using UnityEngine.Networking;
-using UnityEngine.Events;
-using UnityEngine.Scripting;
-using UnityEngine.UI;
-using UnityEngine.SceneManagement;
 using UnityEngine.EventSystems;
 
 /// <summary>

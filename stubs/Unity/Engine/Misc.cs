@@ -236,13 +236,3 @@ namespace UnityEngine
         public MultilineAttribute(int lines) { }
     }
 }
-
-namespace UnityEngine.SceneManagement
-{
-    internal static class SceneManagementPlaceholder { }
-}
-
-namespace UnityEngine.Scripting
-{
-    internal static class ScriptingPlaceholder { }
-}
