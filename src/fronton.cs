@@ -97,8 +97,8 @@ public class fronton : MonoBehaviour {
 		
 		// Prise en compte de la tronconneuse d'angles :
 		if ( Global.angleType > 0 ) {
-			string chaine1 = Global.angleType == 1 ? "grilleAngleRond" : "grilleAngleDroit";
-			int iL = int.Parse( Global.tailleObjets[ chaine1 ].ToString() );
+			string nomGrilleAngle = Global.angleType == 1 ? "grilleAngleRond" : "grilleAngleDroit";
+			int iL = int.Parse( Global.tailleObjets[ nomGrilleAngle ].ToString() );
 			largeur -= 2 * (iL-100);
 		}
 		// Pour ne pas escalader le bord du terrain
@@ -118,16 +118,16 @@ public class fronton : MonoBehaviour {
 			largeurArrondie -= 50;
 		}
 		// On trouve la case à 50 cm du filet pour le but, en ligne sur tous les frontons
-		int temp0 = (nbCases + 1) / 2;
+		int caseMilieu = (nbCases + 1) / 2;
 		// Il se trouve sur un poteau ou une intervalle
-		if ( temp0 % 2 == 0 ) {
-			case50 = temp0 - 1;
+		if ( caseMilieu % 2 == 0 ) {
+			case50 = caseMilieu - 1;
 			// sur une intervalle
-		} else if ( temp0 - Mathf.Ceil( temp0 ) == 0 ) {
-			case50 = temp0;
+		} else if ( caseMilieu - Mathf.Ceil( caseMilieu ) == 0 ) {
+			case50 = caseMilieu;
 			// sur un poteau
 		} else {
-			case50 = temp0 - 2;
+			case50 = caseMilieu - 2;
 		}
 		// Cette ligne créer les tableaux correspondant et rempli les valeurs des objets
 		creerTableaux();
@@ -237,13 +237,13 @@ public class fronton : MonoBehaviour {
 			// cell 5 or at Length - 5. Other code relies on these indices (iDernierPremier,
 			// derniereGrille, majPoteauAngleFronton).
 			case 1:
-				string chaine0 = "grilleAngleRond";
+				string nomGrilleAngle = "grilleAngleRond";
 				for ( int i = 1; i < 5; i++ ) {
-					tabConstruction[i] = chaine0;
+					tabConstruction[i] = nomGrilleAngle;
 				}
 				tabConstruction[5] = "poteau1";
 				for ( int i = tabConstruction.Length - 4; i < tabConstruction.Length; i++ ) {
-					tabConstruction[i] = chaine0;
+					tabConstruction[i] = nomGrilleAngle;
 				}
 				tabConstruction[tabConstruction.Length - 5] = "poteau1";
 				break;
@@ -331,17 +331,17 @@ public class fronton : MonoBehaviour {
 	private void CreerGrille( ArrayList tabPoteauxInter, int indiceTableau, int sens ) {
 		int indicePoteauDepart;
 		int indicePoteauArrivee;
-		int cTemp;
+		int caseAvantArrivee;
 		if ( sens == 0 ) {
 			indicePoteauArrivee = (int)tabPoteauxInter[indiceTableau];
 			indicePoteauDepart = (int)tabPoteauxInter[indiceTableau+1];
-            cTemp = indicePoteauArrivee - 1;
+            caseAvantArrivee = indicePoteauArrivee - 1;
         } else {
 			indicePoteauDepart = (int)tabPoteauxInter[indiceTableau];
 			indicePoteauArrivee = (int)tabPoteauxInter[indiceTableau+1];
-			cTemp = indicePoteauArrivee - 1;
+			caseAvantArrivee = indicePoteauArrivee - 1;
 		}
-		if ( tabConstruction[cTemp] == null || tabConstruction[cTemp] == "" ) {
+		if ( tabConstruction[caseAvantArrivee] == null || tabConstruction[caseAvantArrivee] == "" ) {
 			int d = indicePoteauArrivee - indicePoteauDepart;
 			switch ( d ) {
 				case 0:
@@ -649,11 +649,11 @@ public class fronton : MonoBehaviour {
 		}
 		// Panels are initialised only after every clone exists, so neighbouring lookups inside
 		// initGrille see the whole line.
-		foreach( grille _grille_ in gameObject.GetComponentsInChildren<grille>() ) {
-			if ( _grille_.niveau == 1 ) {
+		foreach( grille _grille in gameObject.GetComponentsInChildren<grille>() ) {
+			if ( _grille.niveau == 1 ) {
 				int pasDouble = 0;
 				bool passe = true;
-				_grille_.initGrille( passe, pasDouble );
+				_grille.initGrille( passe, pasDouble );
 			}
 		}
 		// The left line sits at the mirror X of the right one. Both are centred on Z by moving
@@ -727,11 +727,11 @@ public class fronton : MonoBehaviour {
 			}
 			int depassementAccessoire = Mathf.Max( Global.accessoireDepassePisteHaut, deltaButsBresilien );
 			int depassementAccessoire0 = Mathf.Max( Global.accessoireDepassePisteBas, deltaButsBresilien );
-			// calculTemp is the full width in metres, including angles and whatever sticks out at
+			// fLargeurPF is the full width in metres, including angles and whatever sticks out at
 			// top and bottom. Example: posObjets 9, 1.1 m angles and 40 cm overhang each side
-			// gives 9 + 2.2 + 0.8 = 12 m. calculTemp0 leaves out the overhang.
-			float calculTemp = posObjets + deltaAngles + ( depassementAccessoire + depassementAccessoire0 ) / 100f;
-			float calculTemp0 = posObjets + deltaAngles;
+			// gives 9 + 2.2 + 0.8 = 12 m. fLargeurTerrain leaves out the overhang.
+			float fLargeurPF = posObjets + deltaAngles + ( depassementAccessoire + depassementAccessoire0 ) / 100f;
+			float fLargeurTerrain = posObjets + deltaAngles;
 			// iL is the wall width in cm plus twice the goal depth. Example: (9 + 2.2) * 100 =
 			// 1120, and a 50 cm goal depth makes it 1220.
 			int iL = int.Parse( Mathf.RoundToInt((posObjets + deltaAngles)*100).ToString() );
@@ -741,9 +741,9 @@ public class fronton : MonoBehaviour {
 			
 			// Modifier valeurs dans l'outil
 			GameObject go_ValueLargeur = GameObject.Find("ValueLargeur");
-			go_ValueLargeur.GetComponent<Text>().text = calculTemp0.ToString() + " m";
+			go_ValueLargeur.GetComponent<Text>().text = fLargeurTerrain.ToString() + " m";
 			GameObject go_CartoucheLargeurTerrain = GameObject.Find("CartoucheLargeurTerrain");
-			go_CartoucheLargeurTerrain.GetComponent<Text>().text = "- " + calculTemp0.ToString() + " m";
+			go_CartoucheLargeurTerrain.GetComponent<Text>().text = "- " + fLargeurTerrain.ToString() + " m";
 
 			//Modifier valeurs dans la piste
 			piste _piste = FindObjectOfType(typeof(piste)) as piste;
@@ -752,33 +752,33 @@ public class fronton : MonoBehaviour {
 			if ( _piste.PFLibre ) {
 				// Largeur de piste calculée
 				if ( _piste.nbCouloirs > 0 ) {
-					calculTemp = calculTemp + _piste.securiteAutourPiste*2f/100f + _piste.securiteInterieurPiste*2f/100f;
-					calculTemp += 2 * _piste.nbCouloirs * _piste.largeurCouloirs / 100f;
+					fLargeurPF = fLargeurPF + _piste.securiteAutourPiste*2f/100f + _piste.securiteInterieurPiste*2f/100f;
+					fLargeurPF += 2 * _piste.nbCouloirs * _piste.largeurCouloirs / 100f;
 					
 				} else {
-					calculTemp += _piste.securiteAutourPiste*2f/100f;
+					fLargeurPF += _piste.securiteAutourPiste*2f/100f;
 				}
 				GameObject go_LargeurInutilisee = GameObject.Find("inputlLargeurPF");
-				go_LargeurInutilisee.GetComponent<InputField>().text = calculTemp.ToString();
+				go_LargeurInutilisee.GetComponent<InputField>().text = fLargeurPF.ToString();
 				GameObject go_ValueLargeurPF = GameObject.Find("ValueLargeurPF");
 				if (go_ValueLargeurPF != null) // si on passe dans le if, c'est qu'on est sur l'outil sans piste :
-					go_ValueLargeurPF.GetComponent<Text>().text = calculTemp.ToString() + " m";
+					go_ValueLargeurPF.GetComponent<Text>().text = fLargeurPF.ToString() + " m";
 				GameObject go_CartoucheLargeurPF = GameObject.Find("CartoucheLargeurPF");
 				if (go_CartoucheLargeurPF != null) // si on passe dans le if, c'est qu'on est sur l'outil sans piste :
-					go_CartoucheLargeurPF.GetComponent<Text>().text = "- " + calculTemp.ToString() + " m";
+					go_CartoucheLargeurPF.GetComponent<Text>().text = "- " + fLargeurPF.ToString() + " m";
 				
-				_piste.changerLargeurTerrain( Mathf.RoundToInt(calculTemp * 100), iL );
+				_piste.changerLargeurTerrain( Mathf.RoundToInt(fLargeurPF * 100), iL );
 				
 			} else { // La piste a des valeurs fixées, soit elle et trop large, et je dois au moins récupérer le but utilisé
 
-				string temp = GameObject.Find( "inputlLargeurPF" ).GetComponent<InputField>().text;
+				string sLargeurPF = GameObject.Find( "inputlLargeurPF" ).GetComponent<InputField>().text;
 				GameObject go_ValueLargeurPF = GameObject.Find("ValueLargeurPF");
 				if (go_ValueLargeurPF != null) // si on passe dans le if, c'est qu'on est sur l'outil sans piste :
-					go_ValueLargeurPF.GetComponent<Text>().text = temp + " m";
+					go_ValueLargeurPF.GetComponent<Text>().text = sLargeurPF + " m";
 				
 				GameObject go_CartoucheLargeurPF = GameObject.Find("CartoucheLargeurPF");
 				if (go_CartoucheLargeurPF != null) // si on passe dans le if, c'est qu'on est sur l'outil sans piste :
-					go_CartoucheLargeurPF.GetComponent<Text>().text = "- " + temp + " m";
+					go_CartoucheLargeurPF.GetComponent<Text>().text = "- " + sLargeurPF + " m";
 				
 				_piste = FindObjectOfType(typeof(piste)) as piste;
 				_piste.largeurTerrainVraie = iL;
@@ -1141,9 +1141,9 @@ public class fronton : MonoBehaviour {
 			majLignesCercles( frontonDroite.GetComponentInChildren<but>() );
 			// Moves the centre circle to a marker inside the goal, 10 cm further along Z. The
 			// hierarchy path must match the goal prefab.
-			Transform buf0 = butFronton.transform.GetChild(0).GetChild(8).GetChild(0);
-			if ( buf0 ) {
-				Vector3 buf00 = buf0.position;
+			Transform repereCercle = butFronton.transform.GetChild(0).GetChild(8).GetChild(0);
+			if ( repereCercle ) {
+				Vector3 buf00 = repereCercle.position;
 				cercleCentreTerrain.transform.position = new Vector3(0, 0.015f, buf00.z + 0.1f );
 			}
 		} else if ( longueurTerrain < 1500 ) {
@@ -1186,10 +1186,10 @@ public class fronton : MonoBehaviour {
 		// Retrouver la position sur l'axe Z du poteau ou de l'intervalle
 		float trouverZ = 0;
 		if ( !nomAccessoire.Contains( "Coffre" ) ) {
-			foreach( poteau _dizaineObjet in gameObject.GetComponentsInChildren<poteau>())
+			foreach( poteau _poteau in gameObject.GetComponentsInChildren<poteau>())
 			{
-				if ( _dizaineObjet.indice == position ) {
-					trouverZ = _dizaineObjet.transform.localPosition.z;
+				if ( _poteau.indice == position ) {
+					trouverZ = _poteau.transform.localPosition.z;
 				}
 			}
 		} else {
@@ -1246,11 +1246,11 @@ public class fronton : MonoBehaviour {
 	/// Returns the nearest post at or below and at or above the index. Either can be null.
 	/// </summary>
 	private poteau[] getPoteauxFromCapteurIndex( int capteurIndex ) {
-		poteau[] listePoteaux = gameObject.GetComponentsInChildren<poteau>( true );
+		poteau[] poteaux = gameObject.GetComponentsInChildren<poteau>( true );
 		return new poteau[]
 		{
-			listePoteaux.Where( o => o.indice <= capteurIndex ).OrderByDescending( o => o.indice ).FirstOrDefault(),
-			listePoteaux.Where( o => o.indice >= capteurIndex ).OrderBy( o => o.indice ).FirstOrDefault()
+			poteaux.Where( o => o.indice <= capteurIndex ).OrderByDescending( o => o.indice ).FirstOrDefault(),
+			poteaux.Where( o => o.indice >= capteurIndex ).OrderBy( o => o.indice ).FirstOrDefault()
 		};
 	}
 
@@ -1366,8 +1366,8 @@ public class fronton : MonoBehaviour {
 		bool miroirY = name.Contains( "Droite" );
 		// The right line reads the right goal's settings. Value 4 on a side blocks sensors next to
 		// the goal there.
-		bool bButGaucheRemplissageCoteGauche = miroirY ? Global.butDroiteRemplissageCoteGauche == 4 : Global.butGaucheRemplissageCoteGauche == 4;
-		bool bButGaucheRemplissageCoteDroite = miroirY ? Global.butDroiteRemplissageCoteDroite == 4 : Global.butGaucheRemplissageCoteDroite == 4;
+		bool bRemplissageCoteGauche = miroirY ? Global.butDroiteRemplissageCoteGauche == 4 : Global.butGaucheRemplissageCoteGauche == 4;
+		bool bRemplissageCoteDroite = miroirY ? Global.butDroiteRemplissageCoteDroite == 4 : Global.butGaucheRemplissageCoteDroite == 4;
 		// Only odd cells, i.e. posts, are checked, and never a post touching the goal. Bin sensors
 		// skip posts directly beside the goal post, and bike sensors also skip the ones two posts
 		// away.
@@ -1375,7 +1375,7 @@ public class fronton : MonoBehaviour {
 			if ( tabAccessoiresVelo[i] == null || tabAccessoiresVelo[i] == "" ) {
 				if ( tabConstruction[i] != null && tabConstruction[i].Contains( "poteau" ) && tabConstruction[i-1] != null && !tabConstruction[i-1].Contains( "but" ) && !tabConstruction[i+1].Contains( "but" ) ) {
 					// tester les prochains poteaux pour miniser le chemin des caméras
-					int poteauProche = this.CheckPoteauProchePMR( i, miroirY, bButGaucheRemplissageCoteGauche, bButGaucheRemplissageCoteDroite );
+					int poteauProche = this.CheckPoteauProchePMR( i, miroirY, bRemplissageCoteGauche, bRemplissageCoteDroite );
 					if ( poteauProche != 1 ) {
 						float deltaX = 0.8f;
 						if ( ligneActu == 3 ) {
@@ -1392,10 +1392,10 @@ public class fronton : MonoBehaviour {
 						//Instantier le bloc poubelle
 						poteau[] _listePoteaux = gameObject.GetComponentsInChildren<poteau>();
 						Vector3 posPot = new Vector3(0, 0, 0);
-						foreach ( poteau _dizaineObjet in _listePoteaux)
+						foreach ( poteau _poteau in _listePoteaux)
 						{
-							if ( _dizaineObjet.indice == i ) {
-								posPot = _dizaineObjet.transform.position;
+							if ( _poteau.indice == i ) {
+								posPot = _poteau.transform.position;
 							}
 						}
 
@@ -1435,8 +1435,8 @@ public class fronton : MonoBehaviour {
 				grillePrecedente = tabConstruction[i].ToString();
 				if ( tabConstruction[i].Contains( "grille1m55" ) && !tabConstruction[i+1].Contains( "but" ) ) {
 					// tester les prochains poteaux pour miniser le chemin des caméras
-					int nbGrillesRemplies = i+2;
-					bool bcheckGrilleProchePMR = this.CheckGrilleProchePMR( nbGrillesRemplies, miroirY, bButGaucheRemplissageCoteGauche, bButGaucheRemplissageCoteDroite );
+					int indiceBloc = i+2;
+					bool bcheckGrilleProchePMR = this.CheckGrilleProchePMR( indiceBloc, miroirY, bRemplissageCoteGauche, bRemplissageCoteDroite );
 					if ( ! bcheckGrilleProchePMR ) {
 						// The right line uses the absolute X so the box sits on its own side.
 						positionX = miroirY ? Mathf.Abs( positionX ) : positionX;
@@ -1453,13 +1453,13 @@ public class fronton : MonoBehaviour {
 						}
 
 						//Instantier le bloc coffre
-						Transform grillleNb = getGrillleFromCapteurIndex( nbGrillesRemplies ).transform.parent;
-						Vector3 posGrille = grillleNb.localPosition;
+						Transform grilleParent = getGrillleFromCapteurIndex( indiceBloc ).transform.parent;
+						Vector3 posGrille = grilleParent.localPosition;
 
 						// rotation -90 droite t 90 gauche
 						Quaternion rotateQ = ligneActu == 2 ? Quaternion.Euler(0, 0, 0) : Quaternion.Euler(0, 180, 0);
-						GameObject blocCapteurP = (GameObject)Instantiate(Resources.Load("objets/blocCapteur"), new Vector3(positionX - deltaX, 0, -( nbGrillesRemplies * 0.25f ) + deltaAngleRond + 0.25f + posObjets / 2) , rotateQ );
-						blocCapteurP.GetComponentInChildren<capteurAccessoire>().indiceBloc = nbGrillesRemplies;
+						GameObject blocCapteurP = (GameObject)Instantiate(Resources.Load("objets/blocCapteur"), new Vector3(positionX - deltaX, 0, -( indiceBloc * 0.25f ) + deltaAngleRond + 0.25f + posObjets / 2) , rotateQ );
+						blocCapteurP.GetComponentInChildren<capteurAccessoire>().indiceBloc = indiceBloc;
 						blocCapteurP.transform.parent = ConteneurCapteursCoffrePalissade.transform;
 						Global.ChangeLayers( blocCapteurP, "Frontons" );
 						if ( Global.angleType == 2 ) {
@@ -1478,17 +1478,17 @@ public class fronton : MonoBehaviour {
 	// -2 : return the first grille according to -Z vector
 	// +2 : return the first grille as oposed to -Z vector
 	public Transform getFirstLastGrille( int sens ) {
-		int bMax = case50;
+		int iExtreme = case50;
 		Transform result = null;
 		foreach( grille _grille in gameObject.GetComponentsInChildren<grille>())
 		{
 			if ( _grille.niveau == 1 ) {
-				if ( sens < 0 && bMax < _grille.indice ) {
+				if ( sens < 0 && iExtreme < _grille.indice ) {
 					result = _grille.transform;
-					bMax = _grille.indice;
-				} else if ( sens > 0 && bMax > _grille.indice ) {
+					iExtreme = _grille.indice;
+				} else if ( sens > 0 && iExtreme > _grille.indice ) {
 					result = _grille.transform;
-					bMax = _grille.indice;
+					iExtreme = _grille.indice;
 				}
 			}
 		}
@@ -1500,20 +1500,20 @@ public class fronton : MonoBehaviour {
 	/// the post, or 1 if there is none.
 	/// </summary>
 	public int getHauteurPrecNextGrille( int indicePoteau, int sens ) {
-		int deltaP = sens > 0 ? ( int.MaxValue ) : 0;
+		int indiceProche = sens > 0 ? ( int.MaxValue ) : 0;
 		grille result = null;
 		foreach( grille _grille in gameObject.GetComponentsInChildren<grille>())
 		{
 			if ( _grille.niveau == 1 ) {
 				if ( sens < 0 && _grille.indice < indicePoteau ) {
-					if ( _grille.indice > deltaP ) {
+					if ( _grille.indice > indiceProche ) {
 						result = _grille;
-						deltaP = _grille.indice;
+						indiceProche = _grille.indice;
 					}
 				} else if ( sens > 0 && _grille.indice > indicePoteau ) {
-					if ( _grille.indice < deltaP ) {
+					if ( _grille.indice < indiceProche ) {
 						result = _grille;
-						deltaP = _grille.indice;
+						indiceProche = _grille.indice;
 					}
 				}
 			}
@@ -1526,16 +1526,16 @@ public class fronton : MonoBehaviour {
 	}
 
 	public Transform getFirstLastPoteau( int sens ) {
-		int bMax = case50;
+		int iExtreme = case50;
 		Transform result = null;
 		foreach( poteau _poteau in gameObject.GetComponentsInChildren<poteau>())
 		{
-			if ( sens < 0 && bMax < _poteau.indice ) {
+			if ( sens < 0 && iExtreme < _poteau.indice ) {
 				result = _poteau.transform;
-				bMax = _poteau.indice;
-			} else if ( sens > 0 && bMax > _poteau.indice ) {
+				iExtreme = _poteau.indice;
+			} else if ( sens > 0 && iExtreme > _poteau.indice ) {
 				result = _poteau.transform;
-				bMax = _poteau.indice;
+				iExtreme = _poteau.indice;
 			}
 		}
 		return result;
@@ -1603,10 +1603,10 @@ public class fronton : MonoBehaviour {
 		int iNearButFound = 0;
 		int[] indiceFoundGril = new int[2] { -1, -1 };
 		// On recherche les grilles à proximité du but
-		for ( int bIndex = 0; bIndex < _grilles.Length; bIndex++ ) {
-			if ( _grilles[bIndex].bNearButs ) {
-				result[iNearButFound] = _grilles[bIndex];
-				indiceFoundGril[iNearButFound] = bIndex;
+		for ( int i = 0; i < _grilles.Length; i++ ) {
+			if ( _grilles[i].bNearButs ) {
+				result[iNearButFound] = _grilles[i];
+				indiceFoundGril[iNearButFound] = i;
 				iNearButFound++;
 				if ( iNearButFound > 1 ) {
 					break;
@@ -1656,16 +1656,16 @@ public class fronton : MonoBehaviour {
 			
 		}
 
-		var resultPauto = _doubleurFronton.ComputeFrontonPosts(poteaux, grilles, iPareBallonActu, DoubleurPoteauxFronton.Mode.MaximumSymetrie, false);
-		var pasDoublePoteaux = resultPauto.Item1;
+		var resultat = _doubleurFronton.ComputeFrontonPosts(poteaux, grilles, iPareBallonActu, DoubleurPoteauxFronton.Mode.MaximumSymetrie, false);
+		var poteauxDoubles = resultat.Item1;
 
-		foreach(var o in resultPauto.Item2)
+		foreach(var o in resultat.Item2)
 		{
 			if(!o.bBut)
 				o.switchPareBallon(true);
 		}
 
-		foreach(var o in pasDoublePoteaux)
+		foreach(var o in poteauxDoubles)
 		{
 			o.changeDoublePoteau(true);
 		}
@@ -1685,9 +1685,9 @@ public class fronton : MonoBehaviour {
 			}
 			if ( piste.largeurTerrain == 850 || piste.largeurTerrain == 900 ) {
 				if ( poteauNearBut0 != null && poteauNearBut1 != null ) {
-					int iTailleMin = Mathf.Max( poteauNearBut0.taille, poteauNearBut1.taille );
-					bool bCasNonPlatineJuniorITailleIs3 = Global.angleType == 0 && !Global.bPlatine && iTailleMin == 3;
-					bool bPlatineITailleAbove2 = Global.bPlatine && iTailleMin >= 2;
+					int iTailleMax = Mathf.Max( poteauNearBut0.taille, poteauNearBut1.taille );
+					bool bCasNonPlatineJuniorITailleIs3 = Global.angleType == 0 && !Global.bPlatine && iTailleMax == 3;
+					bool bPlatineITailleAbove2 = Global.bPlatine && iTailleMax >= 2;
 					if ( bCasNonPlatineJuniorITailleIs3 || bPlatineITailleAbove2 ) {
 						piste _piste = FindObjectOfType(typeof(piste)) as piste;
 						if ( _piste != null ) {
