@@ -1197,7 +1197,7 @@ public class fronton : MonoBehaviour {
 			foreach( capteurAccessoire capteur in ConteneurCapteursCoffrePalissade.GetComponentsInChildren<capteurAccessoire>( true ) )
 			{
 				if ( capteur.indiceBloc == position ) {
-					grille grilleInt = getGrillleFromCapteurIndex( capteur.indiceBloc );
+					grille grilleInt = getGrilleFromCapteurIndex( capteur.indiceBloc );
 					if ( !grilleInt ) {
 						break;
 					}
@@ -1239,7 +1239,7 @@ public class fronton : MonoBehaviour {
 	/// Returns the panel with the highest index not above the given one, i.e. the panel covering
 	/// that cell, or null.
 	/// </summary>
-	private grille getGrillleFromCapteurIndex( int capteurIndex ) {
+	private grille getGrilleFromCapteurIndex( int capteurIndex ) {
 		return gameObject.GetComponentsInChildren<grille>( true ).Where( o => o.indice <= capteurIndex ).OrderByDescending( o => o.indice ).FirstOrDefault();
 	}
 	/// <summary>
@@ -1324,7 +1324,7 @@ public class fronton : MonoBehaviour {
 	}
 
 	private bool CheckGrilleProchePMR( int i, bool bFrontonDroite, bool bPMRButGauche, bool bPMRButDroite ) {
-		grille _grille = getGrillleFromCapteurIndex( i );
+		grille _grille = getGrilleFromCapteurIndex( i );
 		bool bButDroite = false;
 		bool bButGauche = false;
 		bool bGaucheTerrainDroite = i < tabConstruction.Length / 2;
@@ -1453,7 +1453,7 @@ public class fronton : MonoBehaviour {
 						}
 
 						//Instantier le bloc coffre
-						Transform grilleParent = getGrillleFromCapteurIndex( indiceBloc ).transform.parent;
+						Transform grilleParent = getGrilleFromCapteurIndex( indiceBloc ).transform.parent;
 						Vector3 posGrille = grilleParent.localPosition;
 
 						// rotation -90 droite t 90 gauche
