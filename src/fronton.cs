@@ -183,8 +183,7 @@ public class fronton : MonoBehaviour {
 	}
 
 	private void setButs() {
-		string mBut = "but";
-		tabBase[case50] = mBut;
+		tabBase[case50] = "but";
 		tabConstruction[case50] = tabBase[case50];
 
 		setCasesButs();
@@ -275,8 +274,8 @@ public class fronton : MonoBehaviour {
 		// On parcourt les objets pour repérer les emplacement des poteaux
 		for ( int i = 1; i < tabConstruction.Length; i++ ) {
 			if ( tabConstruction[i] == "poteau1" || tabConstruction[i] == "poteauBut" ) {
-				tabPoteauxInterG.Add( (int)i );
-				tabPoteauxInterD.Add( (int)i );
+				tabPoteauxInterG.Add( i );
+				tabPoteauxInterD.Add( i );
 				if ( tabConstruction[i] == "poteauBut" ) {
 					// Stores the position of each goal post in the post list, not its cell index.
 					// The value 0 then means "not found", which assumes a goal post is never the
@@ -534,9 +533,7 @@ public class fronton : MonoBehaviour {
 						}
 					}
 					if ( !tabConstruction[i].Contains( "poteau" ) ) {
-						float posObjetsTemp;
-						posObjetsTemp = fAgrandissement;
-						posObjets += posObjetsTemp;
+						posObjets += fAgrandissement;
 						// If the summed lengths exceed the rounded width plus 50 cm, the line no
 						// longer fits. Everything is wiped and nothing is positioned. Example: 900
 						// cm allows up to 9.5 m.
@@ -651,9 +648,7 @@ public class fronton : MonoBehaviour {
 		// initGrille see the whole line.
 		foreach( grille _grille in gameObject.GetComponentsInChildren<grille>() ) {
 			if ( _grille.niveau == 1 ) {
-				int pasDouble = 0;
-				bool passe = true;
-				_grille.initGrille( passe, pasDouble );
+				_grille.initGrille( true, 0 );
 			}
 		}
 		// The left line sits at the mirror X of the right one. Both are centred on Z by moving
@@ -661,8 +656,7 @@ public class fronton : MonoBehaviour {
 		if ( ligneActu == 2 ) {
 			fDecalagePrec = -fDecalagePrec;
 		}
-		float position = posObjets/2;
-		gameObject.transform.position = new Vector3(fDecalagePrec, 0, position);
+		gameObject.transform.position = new Vector3(fDecalagePrec, 0, posObjets/2);
 
 		// Only line 2 rebuilds the shared parts: side walls, field, widths and the volley net.
 		// Line 3 does not, so those parts must not depend on line 3 being built first.
@@ -734,7 +728,7 @@ public class fronton : MonoBehaviour {
 			float fLargeurTerrain = posObjets + deltaAngles;
 			// iL is the wall width in cm plus twice the goal depth. Example: (9 + 2.2) * 100 =
 			// 1120, and a 50 cm goal depth makes it 1220.
-			int iL = int.Parse( Mathf.RoundToInt((posObjets + deltaAngles)*100).ToString() );
+			int iL = Mathf.RoundToInt((posObjets + deltaAngles)*100);
 			iL += deltaButsBresilien*2;
 			
 
@@ -1143,8 +1137,7 @@ public class fronton : MonoBehaviour {
 			// hierarchy path must match the goal prefab.
 			Transform repereCercle = butFronton.transform.GetChild(0).GetChild(8).GetChild(0);
 			if ( repereCercle ) {
-				Vector3 buf00 = repereCercle.position;
-				cercleCentreTerrain.transform.position = new Vector3(0, 0.015f, buf00.z + 0.1f );
+				cercleCentreTerrain.transform.position = new Vector3(0, 0.015f, repereCercle.position.z + 0.1f );
 			}
 		} else if ( longueurTerrain < 1500 ) {
 			razLignesCercles( frontonGauche.GetComponentInChildren<but>() );
@@ -1429,10 +1422,10 @@ public class fronton : MonoBehaviour {
 		// past the rest of the panel.
 		for ( int i = 2; i < tabAccessoiresCoffre.Length-1; i += 2 ) {
 			if ( tabConstruction[i] != null ) {
-				if ( grillePrecedente == "grille1m55" && !tabConstruction[i].ToString().Contains( "grille1m55" ) ) {
+				if ( grillePrecedente == "grille1m55" && !tabConstruction[i].Contains( "grille1m55" ) ) {
 					nbGrillesRempliesPrec++;
 				}
-				grillePrecedente = tabConstruction[i].ToString();
+				grillePrecedente = tabConstruction[i];
 				if ( tabConstruction[i].Contains( "grille1m55" ) && !tabConstruction[i+1].Contains( "but" ) ) {
 					// tester les prochains poteaux pour miniser le chemin des caméras
 					int indiceBloc = i+2;
