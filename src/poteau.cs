@@ -243,8 +243,8 @@ public class poteau : MonoBehaviour
         if (bBasket) {
             return;
         }
-        int[] tfb = recupTaillePareBallon();
-        if (tfb[0] > taille) {
+        int[] tailles = recupTaillePareBallon();
+        if (tailles[0] > taille) {
             if (iDernierPremier!=0 && (palissadeFronton==2 || palissadeFronton==3)) {
                 affMasqueAttaches(false);
             } else if(iDernierPremier!=0 && (palissadeFronton==0 || palissadeFronton==1)) {
@@ -399,8 +399,8 @@ public class poteau : MonoBehaviour
             GameObject.Find("TogglePoteauDouble").GetComponent<Toggle>().interactable = false;
         }
 
-        int[] tp = recupTaillePareBallon ();
-        int h = tp[0];
+        int[] tailles = recupTaillePareBallon ();
+        int h = tailles[0];
 
         // The raise toggle is offered only when a net exists here and the post is no taller than
         // the net. It shows as on only when the post is exactly at net height.
@@ -699,15 +699,15 @@ public class poteau : MonoBehaviour
         // a manual toggle marks the post as customised.
         bPersonnalise = !bForce ? bManuel : !bForce;
         
-        int[] ptabt = recupTaillePareBallon();
+        int[] tailles = recupTaillePareBallon();
 
         // The post takes the net height when the net is on and the height of the surrounding
         // frames when it is off. Example: net 4 and frames 2 give 4 when on and 2 when off.
-        int t = bPareBallon ? ((ptabt[0])) : ((ptabt[1]));
+        int t = bPareBallon ? ((tailles[0])) : ((tailles[1]));
         // A net height of 0 means this side has no net, so the post falls back to the frame height
         // rather than being sent to the default branch of changeHauteur.
         if (t == 0) {
-            t = ptabt[1];
+            t = tailles[1];
         }
         // A post at a goal is never shorter than 3. Any height below 4 becomes exactly 3, so 1 and
         // 2 are raised and 3 is left as it is.
@@ -744,7 +744,7 @@ public class poteau : MonoBehaviour
 
         int pareb;
         int cadre;
-        int[] tabpars = new int[2];
+        int[] tabCadres = new int[2];
         switch (palissadeFronton) {
             case 0:
                 // The first post of a side fence meets the left end wall, so that wall's first
@@ -752,13 +752,13 @@ public class poteau : MonoBehaviour
                 if (iDernierPremier==-1) {
                     pareb = Mathf.Max (Global.hauteurPareBallonDefaut0, Global.hauteurPareBallonDefaut2);
 
-                    tabpars[0] = UnityEngine.GameObject.Find("FrontonGauche").GetComponent<fronton>().premiereGrille.taille;
-                    tabpars[1] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, 1);
+                    tabCadres[0] = UnityEngine.GameObject.Find("FrontonGauche").GetComponent<fronton>().premiereGrille.taille;
+                    tabCadres[1] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, 1);
                 } else if (iDernierPremier==1) {
                     pareb = Mathf.Max(Global.hauteurPareBallonDefaut0, Global.hauteurPareBallonDefaut3);
 
-                    tabpars[0] = UnityEngine.GameObject.Find("FrontonDroite").GetComponent<fronton>().premiereGrille.taille;
-                    tabpars[1] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, -1);
+                    tabCadres[0] = UnityEngine.GameObject.Find("FrontonDroite").GetComponent<fronton>().premiereGrille.taille;
+                    tabCadres[1] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, -1);
                 } else {
                     // When the corners are separate pieces and not part of the fence, the posts at
                     // index 5 and at length minus 5 form the junction with the corner. There the
@@ -768,88 +768,88 @@ public class poteau : MonoBehaviour
                         if (indice==5 || indice==len-5) {
                             if (indice==5) {
                                 pareb = Mathf.Max (Global.hauteurPareBallonDefaut2, Global.hauteurPareBallonDefaut0);
-                                tabpars[0] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, -1) ;
-                                tabpars[1] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, 1);
+                                tabCadres[0] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, -1) ;
+                                tabCadres[1] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, 1);
                             } else {
                                 pareb = Mathf.Max (Global.hauteurPareBallonDefaut3, Global.hauteurPareBallonDefaut0);
-                                tabpars[0] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, -1);
-                                tabpars[1] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, 1);
+                                tabCadres[0] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, -1);
+                                tabCadres[1] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, 1);
                             }
                         } else {
                             pareb = Global.hauteurPareBallonDefaut0;
-                            tabpars[0] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, -1);
-                            tabpars[1] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, 1);
+                            tabCadres[0] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, -1);
+                            tabCadres[1] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, 1);
                         } 
                     } else {
                         pareb = Global.hauteurPareBallonDefaut0;
-                        tabpars[0] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, -1);
-                        tabpars[1] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, 1);
+                        tabCadres[0] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, -1);
+                        tabCadres[1] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, 1);
                     }
                 }
                 // In this case cadre is only computed and is never returned. The returned element
                 // 1 comes from the loop over the neighbouring frames, not from this value.
-                cadre = Mathf.Max (tabpars[0], tabpars[1]);
+                cadre = Mathf.Max (tabCadres[0], tabCadres[1]);
                 break;
             case 1:
                 if (iDernierPremier==-1) {
                     pareb = Mathf.Max (Global.hauteurPareBallonDefaut1, Global.hauteurPareBallonDefaut2);
-                    tabpars[0] = UnityEngine.GameObject.Find("FrontonGauche").GetComponent<fronton>().derniereGrille.taille;
-                    tabpars[1] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, 1);
+                    tabCadres[0] = UnityEngine.GameObject.Find("FrontonGauche").GetComponent<fronton>().derniereGrille.taille;
+                    tabCadres[1] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, 1);
                 } else if (iDernierPremier==1) {
                     pareb = Mathf.Max (Global.hauteurPareBallonDefaut1, Global.hauteurPareBallonDefaut3);
                     // At the right end the end wall frame is stored in element 1 and the fence
                     // frame in element 0. This is the reverse of the left end, because element 0
                     // always holds the neighbour on the preceding side.
-                    tabpars[1] = UnityEngine.GameObject.Find("FrontonDroite").GetComponent<fronton>().derniereGrille.taille;
-                    tabpars[0] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, -1);
+                    tabCadres[1] = UnityEngine.GameObject.Find("FrontonDroite").GetComponent<fronton>().derniereGrille.taille;
+                    tabCadres[0] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, -1);
                 } else {
                     if (Global.angleType>0 && !Global.bAnglesDansPalissade) {
                         int len = paliFrontonObjet.GetComponent<palissade>().tabBase.Length;
                         if (indice==5 || indice==len-5) {
                             if (indice==5) {
                                 pareb = Mathf.Max (Global.hauteurPareBallonDefaut2, Global.hauteurPareBallonDefaut1);
-                                tabpars[0] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, -1) ;
-                                tabpars[1] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, 1);
+                                tabCadres[0] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, -1) ;
+                                tabCadres[1] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, 1);
                             } else {
                                 pareb = Mathf.Max (Global.hauteurPareBallonDefaut3, Global.hauteurPareBallonDefaut1);
-                                tabpars[0] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, -1);
-                                tabpars[1] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, 1);
+                                tabCadres[0] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, -1);
+                                tabCadres[1] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, 1);
                             }
                         } else {
                             pareb = Global.hauteurPareBallonDefaut1;
-                            tabpars[0] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, -1);
-                            tabpars[1] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, 1);
+                            tabCadres[0] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, -1);
+                            tabCadres[1] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, 1);
                         } 
                     } else {
                         pareb = Global.hauteurPareBallonDefaut1;
-                        tabpars[0] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, -1);
-                        tabpars[1] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, 1);
+                        tabCadres[0] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, -1);
+                        tabCadres[1] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, 1);
                     }
                 }
-                cadre = Mathf.Max (tabpars[0], tabpars[1]);
+                cadre = Mathf.Max (tabCadres[0], tabCadres[1]);
                 break;
             case 2:
                 if (iDernierPremier==-1) {
                     if (Global.angleType>0 && !Global.bAnglesDansPalissade) {
                         pareb = Global.hauteurPareBallonDefaut2;
-                        tabpars[0] = UnityEngine.GameObject.Find("PalissadeHaut").GetComponent<palissade>().premiereGrille.taille;
-                        tabpars[1] = paliFrontonObjet.GetComponent<fronton>().getHauteurPrecNextGrille (indice, 1);
+                        tabCadres[0] = UnityEngine.GameObject.Find("PalissadeHaut").GetComponent<palissade>().premiereGrille.taille;
+                        tabCadres[1] = paliFrontonObjet.GetComponent<fronton>().getHauteurPrecNextGrille (indice, 1);
                     } else {
                         pareb = Mathf.Max(Global.hauteurPareBallonDefaut2, Global.hauteurPareBallonDefaut0);
                         
-                        tabpars[0] = UnityEngine.GameObject.Find("PalissadeHaut").GetComponent<palissade>().premiereGrille.taille;
-                        tabpars[1] = paliFrontonObjet.GetComponent<fronton>().getHauteurPrecNextGrille (indice, 1);
+                        tabCadres[0] = UnityEngine.GameObject.Find("PalissadeHaut").GetComponent<palissade>().premiereGrille.taille;
+                        tabCadres[1] = paliFrontonObjet.GetComponent<fronton>().getHauteurPrecNextGrille (indice, 1);
                     }
                 } else if (iDernierPremier==1) {
                     if (Global.angleType>0 && !Global.bAnglesDansPalissade) {
                         pareb = Global.hauteurPareBallonDefaut2;
-                        tabpars[1] = UnityEngine.GameObject.Find("palissadeBas").GetComponent<palissade>().premiereGrille.taille;
-                        tabpars[0] = paliFrontonObjet.GetComponent<fronton>().getHauteurPrecNextGrille (indice, -1);
+                        tabCadres[1] = UnityEngine.GameObject.Find("palissadeBas").GetComponent<palissade>().premiereGrille.taille;
+                        tabCadres[0] = paliFrontonObjet.GetComponent<fronton>().getHauteurPrecNextGrille (indice, -1);
                     } else {
                         pareb = Mathf.Max(Global.hauteurPareBallonDefaut2, Global.hauteurPareBallonDefaut1);
                         
-                        tabpars[1] = UnityEngine.GameObject.Find("palissadeBas").GetComponent<palissade>().premiereGrille.taille;
-                        tabpars[0] = paliFrontonObjet.GetComponent<fronton>().getHauteurPrecNextGrille (indice, -1);
+                        tabCadres[1] = UnityEngine.GameObject.Find("palissadeBas").GetComponent<palissade>().premiereGrille.taille;
+                        tabCadres[0] = paliFrontonObjet.GetComponent<fronton>().getHauteurPrecNextGrille (indice, -1);
                     }
                 } else {
                     pareb = Global.hauteurPareBallonDefaut2;
@@ -857,43 +857,43 @@ public class poteau : MonoBehaviour
                     // compares the post against them will then treat it as having no surrounding
                     // frames.
                     if (paliFrontonObjet!=null) {
-                        tabpars[1] = paliFrontonObjet.GetComponent<fronton>().getHauteurPrecNextGrille (indice, 1);
-                        tabpars[0] = paliFrontonObjet.GetComponent<fronton>().getHauteurPrecNextGrille (indice, -1);
+                        tabCadres[1] = paliFrontonObjet.GetComponent<fronton>().getHauteurPrecNextGrille (indice, 1);
+                        tabCadres[0] = paliFrontonObjet.GetComponent<fronton>().getHauteurPrecNextGrille (indice, -1);
                     }
                 }
-                cadre = Mathf.Max (tabpars[0], tabpars[1]);
+                cadre = Mathf.Max (tabCadres[0], tabCadres[1]);
                 break;
             case 3:
                 if (iDernierPremier==-1) {
                     if (Global.angleType>0 && !Global.bAnglesDansPalissade) {
                         pareb = Global.hauteurPareBallonDefaut3;
-                        tabpars[0] = UnityEngine.GameObject.Find("PalissadeHaut").GetComponent<palissade>().derniereGrille.taille;
-                        tabpars[1] = paliFrontonObjet.GetComponent<fronton>().getHauteurPrecNextGrille (indice, 1);
+                        tabCadres[0] = UnityEngine.GameObject.Find("PalissadeHaut").GetComponent<palissade>().derniereGrille.taille;
+                        tabCadres[1] = paliFrontonObjet.GetComponent<fronton>().getHauteurPrecNextGrille (indice, 1);
                     } else {
                         pareb = Mathf.Max(Global.hauteurPareBallonDefaut3, Global.hauteurPareBallonDefaut0);
                         
-                        tabpars[0] = UnityEngine.GameObject.Find("PalissadeHaut").GetComponent<palissade>().derniereGrille.taille;
-                        tabpars[1] = paliFrontonObjet.GetComponent<fronton>().getHauteurPrecNextGrille (indice, 1);
+                        tabCadres[0] = UnityEngine.GameObject.Find("PalissadeHaut").GetComponent<palissade>().derniereGrille.taille;
+                        tabCadres[1] = paliFrontonObjet.GetComponent<fronton>().getHauteurPrecNextGrille (indice, 1);
                     }
                 } else if (iDernierPremier==1) {
                     if (Global.angleType>0 && !Global.bAnglesDansPalissade) {
                         pareb = Global.hauteurPareBallonDefaut3;
-                        tabpars[1] = UnityEngine.GameObject.Find("palissadeBas").GetComponent<palissade>().derniereGrille.taille;
-                        tabpars[0] = paliFrontonObjet.GetComponent<fronton>().getHauteurPrecNextGrille (indice, -1);
+                        tabCadres[1] = UnityEngine.GameObject.Find("palissadeBas").GetComponent<palissade>().derniereGrille.taille;
+                        tabCadres[0] = paliFrontonObjet.GetComponent<fronton>().getHauteurPrecNextGrille (indice, -1);
                     } else {
                         pareb = Mathf.Max(Global.hauteurPareBallonDefaut3, Global.hauteurPareBallonDefaut1);
                         
-                        tabpars[1] = UnityEngine.GameObject.Find("palissadeBas").GetComponent<palissade>().derniereGrille.taille;
-                        tabpars[0] = paliFrontonObjet.GetComponent<fronton>().getHauteurPrecNextGrille (indice, -1);
+                        tabCadres[1] = UnityEngine.GameObject.Find("palissadeBas").GetComponent<palissade>().derniereGrille.taille;
+                        tabCadres[0] = paliFrontonObjet.GetComponent<fronton>().getHauteurPrecNextGrille (indice, -1);
                     }
                 } else {
                     pareb = Global.hauteurPareBallonDefaut3;
                     if (paliFrontonObjet!=null) {
-                        tabpars[1] = paliFrontonObjet.GetComponent<fronton>().getHauteurPrecNextGrille (indice, 1);
-                        tabpars[0] = paliFrontonObjet.GetComponent<fronton>().getHauteurPrecNextGrille (indice, -1);
+                        tabCadres[1] = paliFrontonObjet.GetComponent<fronton>().getHauteurPrecNextGrille (indice, 1);
+                        tabCadres[0] = paliFrontonObjet.GetComponent<fronton>().getHauteurPrecNextGrille (indice, -1);
                     }
                 }
-                cadre = Mathf.Max (tabpars[0], tabpars[1]);
+                cadre = Mathf.Max (tabCadres[0], tabCadres[1]);
                 break;
             default:
                 if (iDernierPremier==-1) {
@@ -907,7 +907,7 @@ public class poteau : MonoBehaviour
                 break;
         }
         // pareb is always assigned on every path, so the returned array is always complete. Its
-        // element 1 is cadre, not tabpars[1].
+        // element 1 is cadre, not tabCadres[1].
         return new int[] {pareb,cadre};
     }
 
@@ -1131,20 +1131,20 @@ public class poteau : MonoBehaviour
             pa.transform.GetChild(4).gameObject.SetActive(false);
 
             if (bAfficher) {
-                int[] tabs = recupTaillePareBallon();
+                int[] tailles = recupTaillePareBallon();
                 // Without a net, the mask matching the net height is shown. For net heights 2 and
                 // 3 it is shown only when the surrounding frames are lower than the net.
                 if (!bPareBallon) {
-                    switch (tabs[0]) {
+                    switch (tailles[0]) {
                         case 2:
-                            if (tabs[1]>=tabs[0]) {
+                            if (tailles[1]>=tailles[0]) {
                             } else {
                                 pa.transform.GetChild(0).gameObject.SetActive(true);
                             }
                             
                         break;
                         case 3:
-                        if (tabs[1]>=tabs[0]) {
+                        if (tailles[1]>=tailles[0]) {
                             } else {
                                 pa.transform.GetChild(1).gameObject.SetActive(true);
                             }
@@ -1162,9 +1162,9 @@ public class poteau : MonoBehaviour
                 } else {
                     // With a net on, no mask is shown. The post is instead raised to the net
                     // height, and for heights 2 and 3 only when the frames are lower than the net.
-                    switch (tabs[0]) {
+                    switch (tailles[0]) {
                         case 2:
-                            if (tabs[1]>=tabs[0]) {
+                            if (tailles[1]>=tailles[0]) {
                             } else {
                                 if (!bVolley) {
                                     changeHauteur (2);
@@ -1174,7 +1174,7 @@ public class poteau : MonoBehaviour
                             }
                         break;
                         case 3:
-                        if (tabs[1]>=tabs[0]) {
+                        if (tailles[1]>=tailles[0]) {
                             } else {
                                 if (!bVolley) {
                                     changeHauteur (3);
