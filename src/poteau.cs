@@ -399,8 +399,7 @@ public class poteau : MonoBehaviour
             GameObject.Find("TogglePoteauDouble").GetComponent<Toggle>().interactable = false;
         }
 
-        int[] tailles = recupTaillePareBallon ();
-        int h = tailles[0];
+        int h = recupTaillePareBallon ()[0];
 
         // The raise toggle is offered only when a net exists here and the post is no taller than
         // the net. It shows as on only when the post is exactly at net height.
@@ -703,7 +702,7 @@ public class poteau : MonoBehaviour
 
         // The post takes the net height when the net is on and the height of the surrounding
         // frames when it is off. Example: net 4 and frames 2 give 4 when on and 2 when off.
-        int t = bPareBallon ? ((tailles[0])) : ((tailles[1]));
+        int t = bPareBallon ? tailles[0] : tailles[1];
         // A net height of 0 means this side has no net, so the post falls back to the frame height
         // rather than being sent to the default branch of changeHauteur.
         if (t == 0) {
