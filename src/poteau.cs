@@ -785,8 +785,6 @@ public class poteau : MonoBehaviour
                         tabCadres[1] = paliFrontonObjet.GetComponent<palissade>().getHauteurPrecNextGrille (indice, 1);
                     }
                 }
-                // In this case cadre is only computed and is never returned. The returned element
-                // 1 comes from the loop over the neighbouring frames, not from this value.
                 cadre = Mathf.Max (tabCadres[0], tabCadres[1]);
                 break;
             case 1:
