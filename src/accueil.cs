@@ -24,8 +24,8 @@ public class accueil : MonoBehaviour
     public SecurePayload scriptpayload;
 
     // Regex pour validation des numéros de téléphone
-    string phoneNumberRegex9 = @"^([1-7][0-9]{8})$";
-    string phoneNumberRegex8 = @"^([1-7][0-9]{7,8})$";
+    string phoneNumberRegex9 = @"^0?([1-7][0-9]{8})$";
+    string phoneNumberRegex8 = @"^0?([1-7][0-9]{7,8})$";
     string CPRegex5 = @"([0-9]{5})";
     string CPRegex4 = @"([0-9]{4})";
     private string phoneNumberRegex;

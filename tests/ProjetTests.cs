@@ -66,7 +66,7 @@ public class ProjetTests
         Assert.Equal("", Banc.Comp<InputField>("InputTelephone").text);
         Assert.Equal("", Banc.Comp<InputField>("InputCP").text);
         Assert.False(Banc.Comp<Button>("BoutonValiderInfos").interactable);
-        banc.Run("type InputTelephone 710100001");
+        banc.Run("type InputTelephone 0710100001");
         Assert.False(Banc.Comp<Button>("BoutonValiderInfos").interactable);
         banc.Run("type InputCP 38100");
         Assert.True(Banc.Comp<Button>("BoutonValiderInfos").interactable);
